@@ -1,0 +1,85 @@
+using System.Collections;
+using System.Collections.Generic;
+using jp.co.Fentatro.CQGrowApp.Common;
+using UnityEngine;
+
+namespace jp.co.Fentatro.CQGrowApp
+{
+	public class CollectionBookCharacter : MonoBehaviour
+	{
+		[SerializeField]
+		private TargetSpowner targetSpowner;
+
+		/// <summary>
+		/// Static, so the maps outlive this component; a second Start adds the same numbers again
+		/// and Add throws on the duplicate keys.
+		/// </summary>
+		private static Dictionary<int, GameObject> _bookCharaList = new Dictionary<int, GameObject>();
+
+		private static Dictionary<int, Dictionary<StoryRouteManager.Route, int>> _noMap = new Dictionary<int, Dictionary<StoryRouteManager.Route, int>>();
+
+		private void Start()
+		{
+			int num = 0;
+			foreach (KeyValuePair<int, Dictionary<StoryRouteManager.Route, CollectionItem>> collectionItem in CollectItemManager.Instance.CollectionItems)
+			{
+				foreach (CollectionItem value in collectionItem.Value.Values)
+				{
+					// Numbers are handed out in dictionary enumeration order, starting at 0.
+					GameObject value2 = targetSpowner.CollectionBookSpown(value, num);
+					_bookCharaList.Add(num, value2);
+					if (!_noMap.ContainsKey(value.level))
+					{
+						_noMap[value.level] = new Dictionary<StoryRouteManager.Route, int>();
+					}
+					_noMap[value.level].Add(value.route, num);
+					num++;
+				}
+			}
+		}
+
+		public static int GetNo(int level, StoryRouteManager.Route route)
+		{
+			if (!_noMap.ContainsKey(level) || !_noMap[level].ContainsKey(route))
+			{
+				Debug.LogError("invalid level or route. level=" + level + " route=" + route);
+				// -1 passed on to SetTexture throws on the list lookup.
+				return -1;
+			}
+			return _noMap[level][route];
+		}
+
+		public static void SetTexture(int level, StoryRouteManager.Route route, bool isNormal)
+		{
+			int no = GetNo(level, route);
+			SetTexture(no, isNormal);
+		}
+
+		public static void SetTexture(int no, bool isNormal)
+		{
+			GameObject gameObject = _bookCharaList[no];
+			TargetController component = gameObject.GetComponent<TargetController>();
+			if (isNormal)
+			{
+				component.SetNormal();
+			}
+			else
+			{
+				component.SetZombie();
+			}
+		}
+
+		public static void CharaRotationStart(int no)
+		{
+			if (_bookCharaList.ContainsKey(no))
+			{
+				GameObject gameObject = _bookCharaList[no];
+				// Each start resets the facing to 330 degrees, then adds a looping full turn every
+				// 10 seconds.
+				gameObject.transform.rotation = Quaternion.Euler(0f, 330f, 0f);
+				Hashtable args = iTween.Hash("y", 360, "time", 10f, "looptype", iTween.LoopType.loop, "easeType", "linear");
+				iTween.RotateAdd(gameObject, args);
+			}
+		}
+	}
+}
