@@ -60,7 +60,7 @@ namespace jp.co.Fentatro.CQGrowApp
 		{
 			// While suspended or not on the normal screen, neither the start timer check nor the
 			// hidden-time counter advances.
-			if (isSuspendBonusBannerDisplay || InGameSceneManager.Instance.screenState != InGameSceneManager.ScreenState.Normal)
+			if (isSuspendBonusBannerDisplay || InGameSceneManager.Instance.screenState != InGameSceneManager.ScreenState.Main)
 			{
 				return;
 			}

@@ -124,7 +124,7 @@ namespace jp.co.Fentatro.CQGrowApp
 		{
 			// A normal-route item is held once the player's level has passed it; other routes need
 			// their route cleared.
-			if (item.route == StoryRouteManager.Route.Normal)
+			if (item.route == StoryRouteManager.Route.Main)
 			{
 				return item.level < GameLevelManager.Instance.Level;
 			}

@@ -73,7 +73,7 @@ namespace jp.co.Fentatro.CQGrowApp
 			{
 				return true;
 			}
-			if (route == StoryRouteManager.Route.Normal)
+			if (route == StoryRouteManager.Route.Main)
 			{
 				// Normal-route items all count as complete once any route has been cleared, or
 				// once the player's level is past them.

@@ -131,7 +131,7 @@ namespace jp.co.Fentatro.CQGrowApp
 			// 画像を送る
 			// この時点で画像は保存できていない
 			SingletonMonoBehaviour<CharacterCapture>.Instance.Capture (collectionItem, delegate() {
-				string url = SingletonMonoBehaviour<ResourceManager>.Instance.GetCollectionItemCapturePath(collectionItem.id);
+				string url = SingletonMonoBehaviour<ResourceManager>.Instance.GetCollectionItemCapturePath(collectionItem.id, collectionItem.IsCompleteItem());
 				gameObject.GetComponentInChildren<SocialSharerManager>().SendFacebook(SingletonMonoBehaviour<MasterDataManager>.Instance.Language.getText("facebook_evolution"), null, url);
 			});
 		}
@@ -140,7 +140,7 @@ namespace jp.co.Fentatro.CQGrowApp
 			// 画像を送る
 			// この時点で画像は保存できていない
 			SingletonMonoBehaviour<CharacterCapture>.Instance.Capture (collectionItem, delegate() {
-				string url = SingletonMonoBehaviour<ResourceManager>.Instance.GetCollectionItemCapturePath(collectionItem.id);
+				string url = SingletonMonoBehaviour<ResourceManager>.Instance.GetCollectionItemCapturePath(collectionItem.id, collectionItem.IsCompleteItem());
 				gameObject.GetComponentInChildren<SocialSharerManager>().SendLine(SingletonMonoBehaviour<MasterDataManager>.Instance.Language.getText("line_evolution"), null,  url);
 			});
 		}

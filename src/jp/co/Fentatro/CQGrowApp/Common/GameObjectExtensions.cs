@@ -30,5 +30,17 @@ namespace jp.co.Fentatro.CQGrowApp.Common
 
             return items;
         }
+
+        public static void SetLayer(this GameObject self, int layer, bool includeChildren)
+        {
+            self.layer = layer;
+            if (includeChildren)
+            {
+                foreach (Transform child in self.transform)
+                {
+                    child.gameObject.SetLayer(layer, true);
+                }
+            }
+        }
     }
 }
