@@ -1,5 +1,4 @@
 // The InGame scene as the editor lays it out: managers, cameras and stages, the UI canvas, ads and the debug menu.
-using System;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -49,7 +48,7 @@ public static class InGameScene {
 		var main = Build.Go("MainStage", null);
 		var stageHolder = Build.Go("StageHolder", main.transform);
 		var characterHolder = Build.Go("CharacterHolder", main.transform);
-		var characterPoints = Points("CharacterSpownPositions", main.transform, Vector3.zero, 2, 6f);
+		var characterPoints = Points("CharacterSpownPositions", main.transform, 2, 6f);
 		var levelUpPoint = Build.Go("LevelUpCharacterSpownPosition", main.transform);
 		levelUpPoint.transform.localPosition = new Vector3(0, 0, 3);
 		Floor(main.transform);
@@ -62,13 +61,13 @@ public static class InGameScene {
 		var island = Build.Go("Island", null);
 		island.transform.position = Island;
 		var enemyHolder = Build.Go("EnemyHolder", island.transform);
-		var enemyPoints = Points("EnemySpownPositions", island.transform, Vector3.zero, 3, 4f);
+		var enemyPoints = Points("EnemySpownPositions", island.transform, 3, 4f);
 		Floor(island.transform);
 
 		var bonus = Build.Go("BonusStage", null);
 		bonus.transform.position = Bonus;
 		var bonusHolder = Build.Go("BonusCharacterHolder", bonus.transform);
-		var bonusPoints = Points("BonusSpownPositions", bonus.transform, Vector3.zero, 3, 4f);
+		var bonusPoints = Points("BonusSpownPositions", bonus.transform, 3, 4f);
 		Floor(bonus.transform);
 
 		// The collection book's models in a row along -x, seen one at a time by the book page camera.
@@ -158,9 +157,8 @@ public static class InGameScene {
 	}
 
 	// A holder whose children are an n x n grid of points spaced `step` apart around its centre.
-	static GameObject Points(string name, Transform parent, Vector3 at, int n, float step) {
+	static GameObject Points(string name, Transform parent, int n, float step) {
 		var holder = Build.Go(name, parent);
-		holder.transform.localPosition = at;
 		int i = 0;
 		for (int z = 0; z < n; z++)
 			for (int x = 0; x < n; x++)
