@@ -42,7 +42,8 @@ public static class Popups {
 	static Text Label(Button b) { return b.GetComponentInChildren<Text>(); }
 
 	static void Trigger(GameObject go, EventTriggerType type, UnityEngine.Object target, string method) {
-		var trigger = go.GetComponent<EventTrigger>() ?? go.AddComponent<EventTrigger>();
+		var trigger = go.GetComponent<EventTrigger>();
+		if (trigger == null) trigger = go.AddComponent<EventTrigger>();
 		var entry = new EventTrigger.Entry();
 		entry.eventID = type;
 		entry.callback.AddPersistentListener(target, method);

@@ -95,7 +95,9 @@ static class Program {
 		case "resume": EngineHost.SendApplicationPause(false); Step(); break;
 		case "focus": EngineHost.SendApplicationFocus(true); Step(); break;
 		case "scene": EngineHost.LoadScene(name); Step(); break;
+		case "scroll": EngineHost.SetScrollWheel(Number(words[1])); Step(); break;
 		case "show": Show(); break;
+		case "inspect": Inspect(Find(name, true)); break;
 		default: EngineHost.Output("Unknown command: " + words[0]); break;
 		}
 	}
@@ -181,10 +183,29 @@ static class Program {
 		return ExecuteEvents.ExecuteHierarchy(go, Pointer(go), handler) != null;
 	}
 
+	/// What the inspector shows of an object: its transform and layer, then the state its renderers, particles, cameras and texts hold.
+	static void Inspect(GameObject go) {
+		var t = go.transform;
+		EngineHost.Output(go.name + ": position " + t.position + " rotation " + t.eulerAngles + " scale " + t.localScale + " layer " + go.layer);
+		foreach (var c in go.GetComponents<Component>()) {
+			var line = "  " + c.GetType().Name + (c is Behaviour b && !b.enabled ? " (disabled)" : "");
+			if (c is Renderer r && r.sharedMaterial != null) {
+				var offset = r.sharedMaterial.GetTextureOffset("_MainTex");
+				line += string.Format(CultureInfo.InvariantCulture, " material {0} offset ({1:0.###}, {2:0.###})", r.sharedMaterial.name, offset.x, offset.y);
+			}
+			if (c is ParticleSystem p) line += string.Format(CultureInfo.InvariantCulture, " startSize {0:0.###} startSpeed {1:0.###} gravityModifier {2:0.###} startLifetime {3:0.###}", p.startSize, p.startSpeed, p.gravityModifier, p.startLifetime);
+			if (c is Text text) line += " font " + (text.font != null ? text.font.name : "none");
+			EngineHost.Output(line);
+		}
+	}
+
 	static void Show() {
 		EngineHost.Output("scene: " + Application.loadedLevelName);
 		var camera = CurrentCamera();
 		EngineHost.Output("camera: " + (camera != null ? camera.name : "none"));
+		if (camera != null) EngineHost.Output("view: position " + camera.transform.position + " rotation " + camera.transform.eulerAngles);
+		var labels = EngineHost.GUIButtons().ToList();
+		if (labels.Count > 0) EngineHost.Output("gui: " + string.Join(" ", labels.Select(label => "[" + label + "]")));
 		foreach (var root in EngineHost.SceneRoots()) Tree(root.transform, -1);
 	}
 
@@ -202,6 +223,7 @@ static class Program {
 			if (text != null && text.enabled) line += " \"" + (text.text ?? "").Replace("\n", "\\n") + "\"";
 			var image = t.GetComponent<Image>();
 			if (image != null && image.sprite != null && !string.IsNullOrEmpty(image.sprite.name)) line += " <" + image.sprite.name + ">";
+			if (image != null && !image.enabled) line += " [hidden]";
 			var button = t.GetComponent<Button>();
 			if (button != null) line += button.IsInteractable() ? " [button]" : " [button, not interactable]";
 			EngineHost.Output(line);

@@ -17,8 +17,12 @@ static class TitleScene {
 			var loading = Build.Text("Loading", canvas.transform, "0%");
 			Place(loading.gameObject, 0, -450, 400, 80);
 			var progress = loading.gameObject.AddComponent<InitializeProgress>().Set("text", loading);
+			// The texts take the font of the player's language that the holder keeps.
+			Build.Go("LocalizeFontHolder", null).AddComponent<LocalizeFontHolder>().Set("font", new Font("NotoSansCJKjp-Regular"));
+			loading.gameObject.AddComponent<LocalizeFontSelector>();
 			var tapToStart = Build.Text("TapToStart", canvas.transform, "Tap to start").gameObject;
 			Place(tapToStart, 0, -450, 600, 80);
+			tapToStart.AddComponent<LocalizeFontSelector>();
 			var touch = Build.UI("TouchScreen", canvas.transform, typeof(Image), typeof(Button));
 			Fill(touch);
 			touch.GetComponent<Button>().onClick.AddPersistentListener(manager, "OnTouchScreen");

@@ -25,7 +25,7 @@ public class RulesTests {
 	public void LanguageMasterSplitsPagesAndAnswersNullForUnknownKeys() {
 		var language = new LanguageMaster();
 		language.Init();
-		Assert.Equal(3, language.getPagedText("opening").Length);
+		Assert.Equal(new[] { "Your monster has grown strong.", "Now it must choose its path." }, language.getPagedText("route_select_story"));
 		Assert.Equal("Next", language.getText("next_button_name"));
 		Assert.Null(language.getText("no_such_key"));
 		Assert.Throws<NullReferenceException>(() => language.getPagedText("no_such_key"));

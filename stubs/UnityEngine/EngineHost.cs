@@ -34,6 +34,7 @@ namespace UnityEngine {
 		public static void SetKey(KeyCode key, bool down) { if (down) Input.keys.Add(key); else Input.keys.Remove(key); }
 		public static void SetScrollWheel(float value) { Input.scroll = value; }
 		public static void ClickGUI(string label) { GUI.clicks.Add(label); }
+		public static IEnumerable<string> GUIButtons() { return GUI.lastDrawn; }
 		public static void SendApplicationPause(bool paused) { SendToAll("OnApplicationPause", paused); }
 		public static void SendApplicationFocus(bool focus) { SendToAll("OnApplicationFocus", focus); }
 		static void SendToAll(string message, bool value) {

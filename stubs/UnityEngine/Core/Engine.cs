@@ -190,6 +190,7 @@ namespace UnityEngine {
 				Coroutines.Run(false);
 				Broadcast(snapshot, "LateUpdate");
 				Broadcast(behaviours.ToArray(), "OnGUI");
+				GUI.EndFrame();
 				Physics.CheckTriggers();
 				Coroutines.Run(true);
 				foreach (var pair in pendingDestroy.ToArray())
