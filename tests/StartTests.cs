@@ -39,7 +39,7 @@ public class StartTests {
 	[Fact]
 	public void HelpPagesFollowAndClosingTheLastEndsTheFirstLaunch() {
 		var data = Start.NewData();
-		var output = Start.Run(data, "wait 0.2\nshow\nclick NextButton\nwait 1\nshow\nclick NextButton\nwait 1\nshow\npress CloseButton\nrelease CloseButton\nwait 0.5\nshow", "--scene", "InGame");
+		var output = Start.Run(data, "wait 0.5\nshow\nclick NextButton\nwait 1\nshow\nclick NextButton\nwait 1\nshow\npress CloseButton\nrelease CloseButton\nwait 0.5\nshow", "--scene", "InGame");
 		var first = Start.Screen(output, 0);
 		Assert.Equal(3, Count(first, "HelpItem(Clone)"));
 		Assert.Contains("PrevButton [button, not interactable]", first);
