@@ -337,7 +337,7 @@ public static class Popups {
 		});
 	}
 
-	/// A web page between a header (with CloseButton) and a footer. Its url starts as the recommended apps page.
+	/// A web page between a header (with CloseButton) and a footer; the url is set by the one who opens it.
 	public static GameObject RecommendAppsWebViewPanel() {
 		return Once("WebviewPanel", () => {
 			var go = Root("WebviewPanel", 750, 1334);
@@ -345,10 +345,7 @@ public static class Popups {
 			var panel = go.AddComponent<WebviewPanelManager>();
 			var header = Place(Build.UI("Header", go.transform, typeof(Image)), 0, 617, 750, 100);
 			Btn("CloseButton", header, "X", panel, "OnCloseClick", 315, 0, 100, 80);
-			var gameSystem = new GameSystemMaster();
-			gameSystem.Init();
 			panel.Set("header", header).Set("footer", Place(Build.UI("Footer", go.transform, typeof(Image)), 0, -617, 750, 100));
-			panel.url = gameSystem.recommendAppsUrl;
 			return go;
 		});
 	}

@@ -126,7 +126,8 @@ static class Program {
 
 	/// The first active object of that name (a clone also answers to its prefab's name), depth-first over the scene.
 	static GameObject Find(string name, bool required) {
-		var go = EngineHost.SceneRoots().Select(root => Find(root.transform, name)).FirstOrDefault(found => found != null);
+		// A name with slashes is a path ("Parent/Child(Clone)"), as GameObject.Find reads it.
+		var go = name.Contains('/') ? GameObject.Find(name) : EngineHost.SceneRoots().Select(root => Find(root.transform, name)).FirstOrDefault(found => found != null);
 		if (go == null && required) throw new NotFound("no active object named " + name);
 		return go;
 	}
@@ -183,7 +184,7 @@ static class Program {
 		return ExecuteEvents.ExecuteHierarchy(go, Pointer(go), handler) != null;
 	}
 
-	/// What the inspector shows of an object: its transform and layer, then the state its renderers, particles, cameras and texts hold.
+	/// What the inspector shows of an object: its transform and layer, then the state its renderers (every material), particles, cameras and texts hold, then its children's names.
 	static void Inspect(GameObject go) {
 		var t = go.transform;
 		EngineHost.Output(go.name + ": position " + t.position + " rotation " + t.eulerAngles + " scale " + t.localScale + " layer " + go.layer);
@@ -192,11 +193,13 @@ static class Program {
 			if (c is Renderer r && r.sharedMaterial != null) {
 				var offset = r.sharedMaterial.GetTextureOffset("_MainTex");
 				line += string.Format(CultureInfo.InvariantCulture, " material {0} offset ({1:0.###}, {2:0.###})", r.sharedMaterial.name, offset.x, offset.y);
+				foreach (var m in r.sharedMaterials.Skip(1)) line += string.Format(CultureInfo.InvariantCulture, " + {0} alpha {1:0.##}", m.name, m.color.a);
 			}
 			if (c is ParticleSystem p) line += string.Format(CultureInfo.InvariantCulture, " startSize {0:0.###} startSpeed {1:0.###} gravityModifier {2:0.###} startLifetime {3:0.###}", p.startSize, p.startSpeed, p.gravityModifier, p.startLifetime);
 			if (c is Text text) line += " font " + (text.font != null ? text.font.name : "none");
 			EngineHost.Output(line);
 		}
+		if (t.childCount > 0) EngineHost.Output("  children: " + string.Join(", ", t.Cast<Transform>().Select(child => child.name)));
 	}
 
 	static void Show() {

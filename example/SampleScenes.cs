@@ -77,6 +77,10 @@ static class SampleScenes {
 			oni.tag = "MainCamera";
 			var baseCamera = TitleScene.Camera("BaseCamera");
 			baseCamera.GetComponent<Camera>().enabled = false;
+			// Each camera sees its own layer from its own place (a tap's soul takes the layer of the camera that spawned it).
+			oni.layer = 9;
+			baseCamera.layer = 8;
+			baseCamera.transform.position = new Vector3(0, 6, -12);
 			if (soul == null) soul = EngineHost.CreatePrefab("Soul");
 			foreach (var camera in new[] { oni, baseCamera })
 				camera.AddComponent<_CameraController>().Set("oniCamera", oni.GetComponent<Camera>())

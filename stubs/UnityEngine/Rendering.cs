@@ -49,6 +49,10 @@ namespace UnityEngine {
 			get { return m_Materials.Length > 0 ? m_Materials[0] : null; }
 			set { if (m_Materials.Length == 0) m_Materials = new Material[1]; m_Materials[0] = value; Owned[0] = false; }
 		}
+		public Material[] sharedMaterials {
+			get { return (Material[])m_Materials.Clone(); }
+			set { m_Materials = (Material[])(value ?? new Material[0]).Clone(); owned = null; }
+		}
 		public Material[] materials {
 			get {
 				var own = Owned;

@@ -34,7 +34,7 @@ namespace GoogleMobileAds.Api {
 		}
 
 		public void LoadAd(AdRequest request) { EngineHost.Report("AdMob", "banner " + adUnitId + " loaded" + Test(request)); }
-		internal static string Test(AdRequest request) { return request.TestDevices.Count > 0 ? " (test ad)" : ""; }
+		internal static string Test(AdRequest request) { return request.TestDevices.Count > 0 ? " (test ad for " + string.Join(", ", request.TestDevices) + ")" : ""; }
 		public void Show() { EngineHost.Report("AdMob", "banner " + adUnitId + " shown at " + position); }
 		public void Hide() { EngineHost.Report("AdMob", "banner " + adUnitId + " hidden"); }
 	}

@@ -57,19 +57,23 @@ namespace UnityEngine {
 			if (depth > MaxDepth) return null;
 			if (type.IsArray || IsList(type)) {
 				var e = ElementType(type);
-				var items = v == null ? new object[0] : ((IEnumerable)v).Cast<object>().Select(x => Copy(x, e, map, depth + 1)).ToArray();
-				if (type.IsArray) {
-					var a = Array.CreateInstance(e, items.Length);
-					for (int i = 0; i < items.Length; i++) a.SetValue(items[i], i);
-					return a;
-				}
-				var list = (IList)Activator.CreateInstance(type);
-				foreach (var x in items) list.Add(x);
-				return list;
+				return Collection(type, e, v == null ? new object[0] : ((IEnumerable)v).Cast<object>().Select(x => Copy(x, e, map, depth + 1)).ToArray());
 			}
 			var copy = NewInstance(type);
 			if (v != null) CopyFields(v, copy, map, depth + 1); else FillNulls(copy, depth + 1);
 			return copy;
+		}
+
+		// An array or List of the given type holding the items.
+		static object Collection(Type type, Type element, object[] items) {
+			if (type.IsArray) {
+				var a = Array.CreateInstance(element, items.Length);
+				for (int i = 0; i < items.Length; i++) a.SetValue(items[i], i);
+				return a;
+			}
+			var list = (IList)Activator.CreateInstance(type);
+			foreach (var x in items) list.Add(x);
+			return list;
 		}
 
 		// After creation no serialized string, List, array or [Serializable] object is null.
@@ -138,15 +142,7 @@ namespace UnityEngine {
 			if (typeof(Object).IsAssignableFrom(type)) return v.ValueKind == JsonValueKind.String ? Resources.Load(v.GetString(), type) : null;
 			if (type.IsArray || IsList(type)) {
 				var e = ElementType(type);
-				var items = v.EnumerateArray().Select(x => Read(x, e, depth + 1)).ToArray();
-				if (type.IsArray) {
-					var a = Array.CreateInstance(e, items.Length);
-					for (int i = 0; i < items.Length; i++) a.SetValue(items[i], i);
-					return a;
-				}
-				var list = (IList)Activator.CreateInstance(type);
-				foreach (var x in items) list.Add(x);
-				return list;
+				return Collection(type, e, v.EnumerateArray().Select(x => Read(x, e, depth + 1)).ToArray());
 			}
 			var obj = NewInstance(type);
 			if (v.ValueKind == JsonValueKind.Object && depth <= MaxDepth) ReadFields(v, obj, depth + 1);

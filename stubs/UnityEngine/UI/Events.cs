@@ -90,10 +90,11 @@ namespace UnityEngine.Events {
 		// Runtime listeners only; persistent calls stay, as in Unity.
 		public void RemoveAllListeners() { Listeners.Clear(); }
 
-		// Persistent calls first, then runtime listeners; a failing listener is logged and the rest still run.
+		// Persistent calls first, then runtime listeners (one whose target object was destroyed is skipped, as in
+		// Unity); a failing listener is logged and the rest still run.
 		protected void InvokeAll(object[] args, Type[] types) {
 			foreach (var call in Calls.ToArray()) Guard(() => call.Invoke(args, types));
-			foreach (var d in Listeners.ToArray()) Guard(() => d.DynamicInvoke(args));
+			foreach (var d in Listeners.ToArray()) if (!(d.Target is Object o) || o != null) Guard(() => d.DynamicInvoke(args));
 		}
 		static void Guard(Action a) {
 			try { a(); } catch (Exception e) {

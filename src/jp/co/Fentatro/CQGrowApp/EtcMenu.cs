@@ -74,11 +74,11 @@ namespace jp.co.Fentatro.CQGrowApp
 			SingletonMonoBehaviour<CGoogleAnalytics>.Instance.Tracking("menu", "osusume", "button");
 
 			// The panel is added to the overlay before its url is set and it is opened.
-			SingletonMonoBehaviour<OverlayManager>.Instance.AddItem(recommendAppsWebViewPanel.gameObject);
+			var panel = SingletonMonoBehaviour<OverlayManager>.Instance.AddItem(recommendAppsWebViewPanel.gameObject).GetComponent<WebviewPanelManager>();
 
 			string url = SingletonMonoBehaviour<MasterDataManager>.Instance.GameSystem.recommendAppsUrl;
-			recommendAppsWebViewPanel.url = url;
-			recommendAppsWebViewPanel.Open ();
+			panel.url = url;
+			panel.Open ();
 		}
 
 		public void OpenHelp()

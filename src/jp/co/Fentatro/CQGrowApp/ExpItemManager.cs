@@ -192,6 +192,9 @@ namespace jp.co.Fentatro.CQGrowApp
 				int pc = GetProgressProductCount(i);
 				
 				if (pc > 0) {
+					// Restarting the timer drops any partial interval beyond the whole items
+					// counted; it comes before the add, whose event saves the game.
+					ResetProductTimer (i);
 					if (item.type == ExpItem.ItemType.Large) {
 						Debug.Log ("Larget Item Add Count. [" + pc + "]");
 						AddPossessionItem(item, pc);
@@ -200,10 +203,6 @@ namespace jp.co.Fentatro.CQGrowApp
 						Debug.Log ("Small Item Add Count. [" + pc + "]");
 						AddStockItem(item, pc);
 					}
-					
-					// Restarting the timer drops any partial interval beyond the whole items
-					// counted.
-					ResetProductTimer (i);
 				}
 			}
 		}
@@ -232,13 +231,12 @@ namespace jp.co.Fentatro.CQGrowApp
 
 		private ExpItem Product (ExpItem.ItemType t) {
 			ExpItem item = new ExpItem (t);
+			ResetProductTimer (t);
 			if (item.type == ExpItem.ItemType.Large) {
 				AddPossessionItem (item);
 			} else {
 				AddStockItem (item, 1);
 			}
-
-			ResetProductTimer (t);
 
 			return item;
 		}

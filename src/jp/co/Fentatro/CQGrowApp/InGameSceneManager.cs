@@ -525,7 +525,7 @@ namespace jp.co.Fentatro.CQGrowApp {
 			int currentLevel = SingletonMonoBehaviour<GameLevelManager>.Instance.Level;
 			StoryRouteManager.Route currentRoute = SingletonMonoBehaviour<StoryRouteManager>.Instance.storyRoute;
 			StageItem stage = SingletonMonoBehaviour<MasterDataManager>.Instance.StageMaster.Get(currentLevel, currentRoute);
-			targetSpowner.StageSpown(stage);
+			this.stage = targetSpowner.StageSpown(stage);
 		}
 	}
 }
