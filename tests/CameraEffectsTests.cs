@@ -24,10 +24,10 @@ public class CameraEffectsTests {
 	public void CameraOrbitsAndZoomsOffUiAndTheSampleSpawnsSoulsAndSwitchesCameras() {
 		var data = Start.NewData();
 		// On the first launch the help covers the screen: a drag begins on UI and moves nothing.
-		var first = Start.Run(data, "wait 0.3\ndrag 375 800 575 900\nwait 0.3\nshow\npress CloseButton\nrelease CloseButton", "--scene", "InGame");
+		var first = Start.InGame(data, "wait 0.3\ndrag 375 800 575 900\nwait 0.3\nshow\npress CloseButton\nrelease CloseButton");
 		Assert.Equal(new[] { 20f, 180f }, View(Start.Screen(first)).Skip(3).Take(2));
-		var output = Start.Run(data, "drag 375 800 575 900\nshow\nwait 1.5\nshow\ndrag 105 190 305 190\nwait 0.3\nshow\nscroll 1\nwait 1\nshow\n"
-			+ "scene _CameraController\ntap 375 667\ninspect Soul\nclick ChangeCameraButton\nshow", "--scene", "InGame");
+		var output = Start.InGame(data, "drag 375 800 575 900\nshow\nwait 1.5\nshow\ndrag 105 190 305 190\nwait 0.3\nshow\nscroll 1\nwait 1\nshow\n"
+			+ "scene _CameraController\ntap 375 667\ninspect Soul\nclick ChangeCameraButton\nshow");
 		float[] dragged = View(Start.Screen(output, 0)), eased = View(Start.Screen(output, 1)), onButton = View(Start.Screen(output, 2)), zoomed = View(Start.Screen(output, 3));
 		// An upward drag right turns the pivot; the pitch stays at maxRotX and the turn eases on after release.
 		Assert.Equal(20f, dragged[3]);
@@ -46,8 +46,8 @@ public class CameraEffectsTests {
 
 	[Fact]
 	public void BrazierFlameFollowsExperienceAndTheBackgroundScrolls() {
-		var output = Start.Run(Start.NewData(), "wait 0.5\ninspect SoulContainer\ninspect SoulContainerParticle\ninspect Background\n"
-			+ "click LargeItemButton\nwait 3\ninspect SoulContainerParticle\ninspect Background", "--scene", "InGame");
+		var output = Start.InGame(Start.NewData(), "wait 0.5\ninspect SoulContainer\ninspect SoulContainerParticle\ninspect Background\n"
+			+ "click LargeItemButton\nwait 3\ninspect SoulContainerParticle\ninspect Background");
 		Assert.Contains("SoulContainer(Clone): position (0.0, 1.0, 0.0)", output);
 		// 0 of 10 experience: no flame; a large item (5) makes it half its starting size and speed.
 		Assert.Contains("startSize 0 startSpeed 0 ", Start.After(output, "inspect SoulContainerParticle"));
@@ -57,8 +57,8 @@ public class CameraEffectsTests {
 
 	[Fact]
 	public void DebugMenuGivesAPackAndForcesOneLevelThenLocksItsButtonFor15Seconds() {
-		var output = Start.Run(Start.NewData(), "wait 0.3\nshow\nclick DebugButton\nwait 0.3\nshow\nclick DebugAddItemButton\nclick DebugLevelUpButton\n"
-			+ "wait 1\nshow\nwait 14.5\nshow", "--scene", "InGame");
+		var output = Start.InGame(Start.NewData(), "wait 0.3\nshow\nclick DebugButton\nwait 0.3\nshow\nclick DebugAddItemButton\nclick DebugLevelUpButton\n"
+			+ "wait 1\nshow\nwait 14.5\nshow");
 		Assert.Contains("DebugButton [button]", Start.Screen(output, 0));
 		Assert.Contains("DebugAddItemButton [button]", Start.Screen(output, 1));
 		Assert.Contains("[Soomla] balance currency_coins = 1\n", Start.After(output, "click DebugAddItemButton"));
@@ -143,11 +143,6 @@ public class CameraEffectsTests {
 	static float Pitch(Transform camera) { return Mathf.Repeat(camera.parent.eulerAngles.x + 180, 360) - 180; }
 	static float Yaw(Transform camera) { return Mathf.Repeat(camera.parent.eulerAngles.y + 180, 360) - 180; }
 
-	/// Sets a serialized field as the inspector does.
-	static void Set(object target, string field, object value) {
-		target.GetType().GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(target, value);
-	}
-
 	[Fact]
 	public void OrbitAndZoomStayWithinTheirLimitsAndEaseToAStop() {
 		var camera = Rig<BaseCameraController>("Issue9Rig");
@@ -226,9 +221,9 @@ public class CameraEffectsTests {
 		other.GetComponent<Camera>().enabled = false;
 		foreach (var go in new[] { oni, other }) {
 			var controller = go.AddComponent<_CameraController>();
-			Set(controller, "oniCamera", oni.GetComponent<Camera>());
-			Set(controller, "baseCamera", other.GetComponent<Camera>());
-			Set(controller, "Soul", soul);
+			Start.SetField(controller, "oniCamera", oni.GetComponent<Camera>());
+			Start.SetField(controller, "baseCamera", other.GetComponent<Camera>());
+			Start.SetField(controller, "Soul", soul);
 		}
 		Frame();
 		EngineHost.SetMouse(new Vector3(375, 667), true);

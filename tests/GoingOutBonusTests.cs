@@ -13,12 +13,6 @@ public class GoingOutBonusTests : IDisposable {
 	// In the game scene on a fresh save: close the help, the evolution info and the two story pages.
 	const string Intro = "click CloseButton\nclick CloseButton\nclick NextButton\nclick NextButton\nwait 0.5\n";
 
-	static string Part(string output, string command, int n = 0) {
-		var rest = Start.After(output, command, n).Substring(command.Length + 3);
-		int end = rest.IndexOf("\n> ", StringComparison.Ordinal);
-		return end < 0 ? rest : rest.Substring(0, end + 1);
-	}
-
 	static int BannerSeconds(string screen) {
 		return int.Parse(Regex.Match(screen, "BonusBanner\\(Clone\\) \\[button\\]\n +Text \"Share within (\\d\\d) s for a bonus!\"").Groups[1].Value);
 	}
@@ -28,7 +22,7 @@ public class GoingOutBonusTests : IDisposable {
 		var data = Start.NewData();
 		var output = Start.Run(data, "wait 2.5\nclick TouchScreen\npress Opening\nwait 6\nrelease Opening\n" + Intro
 			+ "click GoingOutButton\nwait 0.5\nshow\ntap chara01_0\nwait 2.5\ntap chara01_0\nshow\nclick BackButton\nshow");
-		var goingOut = Part(output, "click GoingOutButton");
+		var goingOut = Start.Printed(output, "click GoingOutButton");
 		Assert.Contains("[Sound] play Battle", goingOut);
 		Assert.Contains("[AMoAd] show ShimaFooterBanner", goingOut);
 		var island = Start.Screen(output, 0);
@@ -36,10 +30,10 @@ public class GoingOutBonusTests : IDisposable {
 		Assert.Contains("GoingOutUI", island);
 		Assert.DoesNotContain("MainUI", island);
 		// A tap plays the hit sound and blows the monster away; once it has shrunk and gone, the next tap meets another.
-		Assert.Matches("sfx se104\n(.*\n)*.*sfx se109", Part(output, "tap chara01_0"));
-		Assert.Contains("sfx se109", Part(output, "tap chara01_0", 1));
+		Assert.Matches("sfx se104\n(.*\n)*.*sfx se109", Start.Printed(output, "tap chara01_0"));
+		Assert.Contains("sfx se109", Start.Printed(output, "tap chara01_0", 1));
 		Assert.Contains("SmallCount \"06\"", Start.Screen(output, 1));
-		var back = Part(output, "click BackButton");
+		var back = Start.Printed(output, "click BackButton");
 		Assert.Contains("[Sound] play Home", back);
 		Assert.Contains("InterStitial key[ChangeShimaToBaseInst] maxCount:2   :  count:1", back);
 		Assert.Contains("camera: BaseCamera", Start.Screen(output, 2));
@@ -47,20 +41,18 @@ public class GoingOutBonusTests : IDisposable {
 
 		// SmallExpItemZeroAdInterval (300 s) has passed: knocking down the last idle monster (a swipe over the three
 		// left) opens the small-item video panel and saves its timer anew; a tap on that panel hits nothing behind it.
-		var save = SaveData.Read(data);
-		save.smallExpItemZeroAdsTimer.time = DateTime.Now.AddSeconds(-400);
-		SaveData.Write(data, save);
-		output = Start.Run(data, "wait 0.5\nclick GoingOutButton\nwait 0.3\ndrag 100 816 700 816\nshow\ntap 550 816", "--scene", "InGame");
-		Assert.Equal(3, Regex.Matches(Part(output, "drag 100 816 700 816"), "sfx se109").Count);
+		SaveData.Change(data, save => save.smallExpItemZeroAdsTimer.time = DateTime.Now.AddSeconds(-400));
+		output = Start.InGame(data, "wait 0.5\nclick GoingOutButton\nwait 0.3\ndrag 100 816 700 816\nshow\ntap 550 816");
+		Assert.Equal(3, Regex.Matches(Start.Printed(output, "drag 100 816 700 816"), "sfx se109").Count);
 		Assert.Contains("AdsMovieSmallExpItem(Clone)", Start.Screen(output));
-		Assert.DoesNotContain("sfx se104", Part(output, "tap 550 816"));
+		Assert.DoesNotContain("sfx se104", Start.Printed(output, "tap 550 816"));
 		Assert.InRange(SaveData.Read(data).smallExpItemZeroAdsTimer.GetTotalSeconds(), 0, 60);
 	}
 
 	[Fact]
 	public void BonusBannerCountsDownPausesUnderTheSharePanelAndASharedBannerStartsTheBonus() {
-		var output = Start.Run(Start.NewData(), "wait 0.5\n" + Intro + "wait 20.5\nshow\nclick BonusBanner\nwait 2\nshow\n"
-			+ "click CloseButton\nwait 1.5\nshow\nclick BonusBanner\nclick TwitterButton\nwait 0.2\nshow", "--scene", "InGame");
+		var output = Start.InGame(Start.NewData(), "wait 0.5\n" + Intro + "wait 20.5\nshow\nclick BonusBanner\nwait 2\nshow\n"
+			+ "click CloseButton\nwait 1.5\nshow\nclick BonusBanner\nclick TwitterButton\nwait 0.2\nshow");
 		int shown = BannerSeconds(Start.Screen(output, 0)), open = BannerSeconds(Start.Screen(output, 1)), closed = BannerSeconds(Start.Screen(output, 2));
 		Assert.InRange(shown, 14, 15);
 		var panel = Start.Screen(output, 1);
@@ -71,7 +63,7 @@ public class GoingOutBonusTests : IDisposable {
 		// Two seconds under the panel cost at most the second that was running; closing it lets the count go on.
 		Assert.InRange(shown - open, 0, 1);
 		Assert.True(closed < open);
-		var share = Part(output, "click TwitterButton");
+		var share = Start.Printed(output, "click TwitterButton");
 		Assert.Contains("[SocialSharer] share Twitter done", share);
 		Assert.Contains("[Sound] play Bonus", share);
 		var bonus = Start.Screen(output, 3);
@@ -83,25 +75,25 @@ public class GoingOutBonusTests : IDisposable {
 
 	[Fact]
 	public void BonusStageFromTheStoreTakesACoinCountsDownKnocksMonstersDownAndReturnsHome() {
-		var output = Start.Run(Start.NewData(), "wait 0.5\n" + Intro + "click DebugButton\nclick DebugAddItemButton\nclick DebugCloseButton\n"
+		var output = Start.InGame(Start.NewData(), "wait 0.5\n" + Intro + "click DebugButton\nclick DebugAddItemButton\nclick DebugCloseButton\n"
 			+ "click SubMenuButton\nwait 0.5\nclick StoreButton\nwait 0.5\nclick UseButton\nshow\nwait 3.2\nshow\ntap 550 816\n"
-			+ "drag 100 816 700 816\nshow\nwait 11\nshow\nwait 4.5\nshow\nwait 15.5\nshow", "--scene", "InGame");
+			+ "drag 100 816 700 816\nshow\nwait 11\nshow\nwait 4.5\nshow\nwait 15.5\nshow");
 		Assert.Contains("[Soomla] balance currency_coins = 1", output);
-		Assert.Contains("[Sound] play Bonus", Part(output, "click UseButton"));
+		Assert.Contains("[Sound] play Bonus", Start.Printed(output, "click UseButton"));
 		var start = Start.Screen(output, 0);
 		Assert.Contains("camera: BonusCamera", start);
 		Assert.Contains("BonusStartPanel(Clone)", start);
 		Assert.DoesNotContain("MainUI", start);
 		// The coin goes when the start panel has dropped in, waited and left; then the 10 s count begins.
-		Assert.Matches("close popup name:BonusStartPanel\\(Clone\\)\n(.*\n)*\\[Soomla\\] balance currency_coins = 0", Part(output, "wait 3.2"));
+		Assert.Matches("close popup name:BonusStartPanel\\(Clone\\)\n(.*\n)*\\[Soomla\\] balance currency_coins = 0", Start.Printed(output, "wait 3.2"));
 		Assert.Matches("BonusTime\\(Clone\\)\n +Time \"9\\.\\d\\d\"", Start.Screen(output, 1));
-		Assert.Matches("sfx se108\n(.*\n)*.*sfx se109", Part(output, "tap 550 816"));
-		int hits = Regex.Matches(Part(output, "tap 550 816") + Part(output, "drag 100 816 700 816"), "sfx se109").Count;
+		Assert.Matches("sfx se108\n(.*\n)*.*sfx se109", Start.Printed(output, "tap 550 816"));
+		int hits = Regex.Matches(Start.Printed(output, "tap 550 816") + Start.Printed(output, "drag 100 816 700 816"), "sfx se109").Count;
 		Assert.True(hits >= 2);
 		Assert.Contains("SmallCount \"" + (3 * hits).ToString("00") + "\"", Start.Screen(output, 2));
-		Assert.Contains("sfx se110", Part(output, "wait 11"));
+		Assert.Contains("sfx se110", Start.Printed(output, "wait 11"));
 		Assert.Contains("BonusEndPanel(Clone)", Start.Screen(output, 3));
-		Assert.Contains("[Sound] play Home", Part(output, "wait 4.5"));
+		Assert.Contains("[Sound] play Home", Start.Printed(output, "wait 4.5"));
 		// Back on the main screen the banner cycle goes on (20 s since the start have passed) ...
 		var home = Start.Screen(output, 4);
 		Assert.Contains("camera: BaseCamera", home);
@@ -113,11 +105,10 @@ public class GoingOutBonusTests : IDisposable {
 	}
 
 	// The game scene on the engine in this process, on a fresh save (the first launch: help open).
-	readonly List<string> log = new List<string>();
+	List<string> log;
 
 	void InGame() {
-		EngineHost.DataFolder = Start.NewData();
-		EngineHost.Output = line => { lock (log) log.Add(line); };
+		log = Start.InProcess();
 		InGameScene.Register();
 		EngineHost.LoadScene("InGame");
 		Frames(0.5f);

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Reflection;
 using System.Text.RegularExpressions;
 using jp.co.Fentatro.CQGrowApp;
 using jp.co.Fentatro.CQGrowApp.Common;
@@ -14,23 +13,12 @@ public class MainScreenTests {
 	const ExpItem.ItemType S = ExpItem.ItemType.Small, L = ExpItem.ItemType.Large;
 
 	/// A game saved past its first launch (help closed), then changed as a test needs.
-	static string Saved(Action<PlayData> change) {
-		var data = Start.NewData();
-		Start.Run(data, "wait 0.2\npress CloseButton\nrelease CloseButton\nwait 0.2", "--scene", "InGame");
-		var play = SaveData.Read(data);
-		change(play);
-		SaveData.Write(data, play);
-		return data;
-	}
-
-	static string InGame(string data, string commands) { return Start.Run(data, commands, "--scene", "InGame"); }
+	static string Saved(Action<PlayData> change) { return SaveData.Saved("wait 0.2\npress CloseButton\nrelease CloseButton\nwait 0.2", change); }
 
 	static void Backdate(GameTimer timer, double seconds) {
 		timer.ResetTimer();
 		timer.time = DateTime.Now.AddSeconds(-seconds);
 	}
-
-	static int Count(string text, string part) { return Regex.Matches(text, Regex.Escape(part)).Count; }
 
 	[Fact]
 	public void ContinueRestoresTheSavedGameAndCountsVisitsForTheReviewAndTheStartAd() {
@@ -41,7 +29,7 @@ public class MainScreenTests {
 			p.stockItems.RemoveRange(0, 2);
 			Backdate(p.productTimers[L], 30);
 		});
-		var output = InGame(data, "wait 0.3\nshow\nclick LargeItemButton\nwait 2.5");
+		var output = Start.InGame(data, "wait 0.3\nshow\nclick LargeItemButton\nwait 2.5");
 		var screen = Start.Screen(output);
 		Assert.DoesNotContain("Help", screen);
 		Assert.Contains("Value \"0003/0010\"", screen);
@@ -60,10 +48,10 @@ public class MainScreenTests {
 		Assert.Equal(new[] { StoryRouteManager.Route.Route1 }, saved.clearedRoute);
 
 		// The second visit shows the start ad (every 2nd), the third opens the review prompt instead.
-		output = InGame(data, "wait 1");
+		output = Start.InGame(data, "wait 1");
 		Assert.Contains("InterStitial key[ApplicationStartInst] maxCount:2   :  count:2", output);
 		Assert.Contains("interstitial ca-app-pub-0000000000000000/ApplicationStartInst shown", output);
-		output = InGame(data, "wait 0.3\nshow");
+		output = Start.InGame(data, "wait 0.3\nshow");
 		Assert.Contains("ReviewDialog", Start.Screen(output));
 		Assert.DoesNotContain("key[ApplicationStartInst]", output);
 	}
@@ -71,7 +59,7 @@ public class MainScreenTests {
 	[Fact]
 	public void HoldingTheSmallItemButtonUsesOneEveryTenthOfASecondAndTheSoulFillsTheGauge() {
 		var data = Saved(p => p.possessionItems[S] = 10);
-		var output = InGame(data, "wait 0.3\npress SmallItemButton\nwait 0.05\nshow\nwait 0.4\nrelease SmallItemButton\nwait 3\nshow");
+		var output = Start.InGame(data, "wait 0.3\npress SmallItemButton\nwait 0.05\nshow\nwait 0.4\nrelease SmallItemButton\nwait 3\nshow");
 		var held = Start.Screen(output, 0);
 		Assert.Contains("SmallCount \"09\"", held);
 		// The experience arrives with the soul, not at the tap.
@@ -79,7 +67,7 @@ public class MainScreenTests {
 		int used = 10 - int.Parse(Regex.Match(Start.Screen(output, 1), "SmallCount \"(\\d+)\"").Groups[1].Value);
 		Assert.InRange(used, 3, 7);
 		Assert.Contains("Value \"000" + used + "/0010\"", Start.Screen(output, 1));
-		Assert.Equal(used, Count(output, "Small Exp :1"));
+		Assert.Equal(used, Start.Count(output, "Small Exp :1"));
 		Assert.Contains("[Sound] sfx se112", output);
 		Assert.DoesNotContain("ItemCountZeroInst", output);
 	}
@@ -90,8 +78,8 @@ public class MainScreenTests {
 			p.possessionItems[S] = 1;
 			p.clearedRoute.AddRange(new[] { StoryRouteManager.Route.Route1, StoryRouteManager.Route.Route2, StoryRouteManager.Route.Route3 });
 		});
-		var output = InGame(data, "wait 0.3\nclick SmallItemButton\nwait 3\nclick SmallItemButton\nwait 2.5\nshow");
-		Assert.Equal(1, Count(output, "Small Exp :"));
+		var output = Start.InGame(data, "wait 0.3\nclick SmallItemButton\nwait 3\nclick SmallItemButton\nwait 2.5\nshow");
+		Assert.Equal(1, Start.Count(output, "Small Exp :"));
 		Assert.Contains("Small Exp :2", output);
 		Assert.Contains("Value \"0002/0010\"", Start.Screen(output));
 		Assert.Contains("InterStitial key[ItemCountZeroInst] maxCount:1   :  count:1", output);
@@ -103,7 +91,7 @@ public class MainScreenTests {
 	[Fact]
 	public void TheLastLargeItemGivesHalfTheLevelAndOffersTheVideoWhosePlayStartsTheBonus() {
 		var data = Saved(p => p.possessionItems[L] = 1);
-		var output = InGame(data, "wait 0.3\nclick LargeItemButton\nwait 2.5\nshow\nclick PlayButton\nwait 3\nshow");
+		var output = Start.InGame(data, "wait 0.3\nclick LargeItemButton\nwait 2.5\nshow\nclick PlayButton\nwait 3\nshow");
 		Assert.Contains("Large Exp :5", output);
 		var panel = Start.Screen(output, 0);
 		Assert.Contains("Value \"0005/0010\"", panel);
@@ -118,7 +106,7 @@ public class MainScreenTests {
 		Assert.Contains("camera: BonusCamera", bonus);
 		Assert.DoesNotContain("AdsMovieLargeExpItem", bonus);
 
-		output = InGame(Saved(p => p.possessionItems[L] = 1), "wait 0.3\nclick LargeItemButton\nwait 2.5\nclick CancelButton\nshow\nwait 0.5\nshow");
+		output = Start.InGame(Saved(p => p.possessionItems[L] = 1), "wait 0.3\nclick LargeItemButton\nwait 2.5\nclick CancelButton\nshow\nwait 0.5\nshow");
 		// Cancel plays the close tween first; its end closes the panel.
 		Assert.Contains("AdsMovieLargeExpItem", Start.Screen(output, 0));
 		Assert.DoesNotContain("AdsMovieLargeExpItem", Start.Screen(output, 1));
@@ -133,7 +121,7 @@ public class MainScreenTests {
 			p.stockItems.RemoveRange(0, 3);
 			Backdate(p.productTimers[S], 58.5);
 		});
-		var output = InGame(data, "wait 2\nshow\npause\nresume");
+		var output = Start.InGame(data, "wait 2\nshow\npause\nresume");
 		Assert.Contains("Larget Item Add Count. [2]", output);
 		var screen = Start.Screen(output);
 		Assert.Contains("LargeCount \"02\"", screen);
@@ -153,7 +141,7 @@ public class MainScreenTests {
 	[Fact]
 	public void EachChangeIsSavedAndTheNextStartContinuesWhereTheFirstStopped() {
 		var data = Start.NewData();
-		InGame(data, "wait 0.2\npress CloseButton\nrelease CloseButton\nwait 0.3\nclick CloseButton\nwait 0.5\nclick NextButton\nwait 0.5\nclick NextButton\nwait 0.5\nclick LargeItemButton\nwait 2.5");
+		Start.InGame(data, "wait 0.2\npress CloseButton\nrelease CloseButton\nwait 0.3\nclick CloseButton\nwait 0.5\nclick NextButton\nwait 0.5\nclick NextButton\nwait 0.5\nclick LargeItemButton\nwait 2.5");
 		var saved = SaveData.Read(data);
 		Assert.Equal((false, 5, 2), (saved.isFirstBoot, saved.currentExp, saved.possessionItems[L]));
 		var screen = Start.Screen(Start.Run(data, "wait 2.5\nclick TouchScreen\nwait 2\nshow"));
@@ -165,7 +153,7 @@ public class MainScreenTests {
 
 	[Fact]
 	public void TheBackKeyQuits() {
-		var output = InGame(Saved(p => { }), "wait 0.3\nkey escape\nshow");
+		var output = Start.InGame(Saved(p => { }), "wait 0.3\nkey escape\nshow");
 		Assert.Contains("[Application] Quit", output);
 		Assert.DoesNotContain("> show", output);
 	}
@@ -176,13 +164,6 @@ public class MainScreenTests {
 		var go = new GameObject(name);
 		made.Add(go);
 		return go.AddComponent<T>();
-	}
-
-	static void SetField(object target, string field, object value) {
-		for (var t = target.GetType(); t != null; t = t.BaseType) {
-			var f = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-			if (f != null) { f.SetValue(target, value); return; }
-		}
 	}
 
 	[Fact]
@@ -242,12 +223,12 @@ public class MainScreenTests {
 			container.GetComponentInChildren<ParticleSystem>().startSize = 2;
 			container.AddComponent<ParticleScaler>();
 			var brazier = Add<BrazierController>(made, "Brazier");
-			SetField(brazier, "soulContainer", container);
+			Start.SetField(brazier, "soulContainer", container);
 			var gauge = Add<ExpGauge>(made, "ExpGauge");
 			var value = Add<Text>(made, "Value");
-			SetField(gauge, "Gauge", Add<Image>(made, "Gauge"));
-			SetField(gauge, "Frame", Add<Transform>(made, "Frame").gameObject);
-			SetField(gauge, "Value", value);
+			Start.SetField(gauge, "Gauge", Add<Image>(made, "Gauge"));
+			Start.SetField(gauge, "Frame", Add<Transform>(made, "Frame").gameObject);
+			Start.SetField(gauge, "Value", value);
 			gauge.OnProgress.AddListener(brazier.SetScale);
 			int levelUps = 0;
 			gauge.OnLevelUp.AddListener(() => levelUps++);

@@ -1,9 +1,6 @@
-using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Reflection;
-using System.Text.Json;
 using System.Text.RegularExpressions;
 using jp.co.Fentatro.CQGrowApp;
 using jp.co.Fentatro.CQGrowApp.Common;
@@ -17,22 +14,12 @@ public class MenuTests {
 		+ "click NextButton\nclick NextButton\nclick NextButton\nwait 1\n";
 
 	/// A saved game past its first boot (help closed), started again by each Run.
-	static string Returning() {
-		var data = Start.NewData();
-		Start.Run(data, "wait 1\nclick CloseButton\nwait 0.3", "--scene", "InGame");
-		return data;
-	}
-
-	static string Run(string data, string commands) { return Start.Run(data, commands, "--scene", "InGame"); }
-
-	static Dictionary<string, string> Prefs(string data) {
-		return JsonSerializer.Deserialize<Dictionary<string, string>>(File.ReadAllText(Path.Combine(data, "prefs.json")));
-	}
+	static string Returning() { return Start.NewDataAfter("wait 1\nclick CloseButton\nwait 0.3"); }
 
 	static void SetPref(string data, string key, string value) {
-		var prefs = Prefs(data);
+		var prefs = SaveData.Prefs(data);
 		prefs[key] = value;
-		File.WriteAllText(Path.Combine(data, "prefs.json"), JsonSerializer.Serialize(prefs));
+		SaveData.WritePrefs(data, prefs);
 	}
 
 	[Fact]
@@ -57,13 +44,13 @@ public class MenuTests {
 	[Fact]
 	public void CollectionBookPagesFollowTheItemStatesAndShare() {
 		var data = Returning();
-		var play = SaveData.Read(data);
-		play.level = 4;
-		play.storyRoute = StoryRouteManager.Route.Route2;
-		play.clearedRoute = new List<StoryRouteManager.Route> { StoryRouteManager.Route.Route1 };
-		play.clearCount = 1;
-		SaveData.Write(data, play);
-		var output = Run(data, "wait 0.5\nclick SubMenuButton\nwait 0.5\nclick CollectionBookButton\nwait 1\nshow\n"
+		SaveData.Change(data, play => {
+			play.level = 4;
+			play.storyRoute = StoryRouteManager.Route.Route2;
+			play.clearedRoute = new List<StoryRouteManager.Route> { StoryRouteManager.Route.Route1 };
+			play.clearCount = 1;
+		});
+		var output = Start.InGame(data, "wait 0.5\nclick SubMenuButton\nwait 0.5\nclick CollectionBookButton\nwait 1\nshow\n"
 			+ "click TwitterButton\nclick LineButton\nwait 1\nclick NextButton\nwait 0.5\nshow");
 		var book = Start.Screen(output, 0);
 		var names = Regex.Matches(book, "CollectionName \"([^\"]*)\"");
@@ -87,7 +74,7 @@ public class MenuTests {
 
 	[Fact]
 	public void StoreShowsBalanceAndPacksBuysUnpaidClosesAndUsesACoinForTheBonusStage() {
-		var output = Run(Returning(), "wait 0.5\nclick SubMenuButton\nwait 0.5\nclick StoreButton\nwait 0.5\nclick UseButton\nclick BuyButton2\nshow\n"
+		var output = Start.InGame(Returning(), "wait 0.5\nclick SubMenuButton\nwait 0.5\nclick StoreButton\nwait 0.5\nclick UseButton\nclick BuyButton2\nshow\n"
 			+ "click DebugButton\nwait 0.3\nclick DebugAddItemButton\nclick DebugCloseButton\nwait 0.3\nshow\nclick CloseButton\nwait 0.5\n"
 			+ "click StoreButton\nwait 0.5\nclick UseButton\nwait 5\nshow");
 		var store = Start.Screen(output, 0);
@@ -111,7 +98,7 @@ public class MenuTests {
 
 	[Fact]
 	public void EtcMenuOpensRecommendedAppsHelpReviewTermsAndLicence() {
-		var output = Run(Returning(), "wait 0.5\nclick SubMenuButton\nwait 0.5\nclick EtcButton\nwait 0.5\nshow\n"
+		var output = Start.InGame(Returning(), "wait 0.5\nclick SubMenuButton\nwait 0.5\nclick EtcButton\nwait 0.5\nshow\n"
 			+ "click RecommendAppsButton\nwait 0.3\nclick CloseButton\nclick HelpButton\nwait 0.5\nshow\nclick CloseButton\nclick ReviewButton\n"
 			+ "click TermsOfService\nwait 0.3\nshow\nclick CloseButton\nclick LicenseButton\nwait 0.3\nshow\nclick CloseButton\nclick EtcMenuCloseButton\nwait 0.3\nshow");
 		Assert.Matches(@"RecommendAppsButton \[button\]\s+Text ""Recommended apps""\s+HelpButton \[button\]\s+Text ""Help""\s+ReviewButton \[button\]\s+Text ""Review""\s+"
@@ -129,34 +116,26 @@ public class MenuTests {
 	[Fact]
 	public void ReviewPromptOpensEveryThirdReturnAndDoneGivesTheRewardOnFocus() {
 		var data = Returning();
-		Assert.DoesNotContain("Enjoying the game?", Run(data, "wait 0.3\nshow") + Run(data, "wait 0.3\nshow"));
-		Assert.Equal("i2", Prefs(data)["key_access_count"]);
-		var output = Run(data, "wait 0.3\nshow\nclick RemindButton\nwait 0.3\nshow");
+		Assert.DoesNotContain("Enjoying the game?", Start.InGame(data, "wait 0.3\nshow") + Start.InGame(data, "wait 0.3\nshow"));
+		Assert.Equal("i2", SaveData.Prefs(data)["key_access_count"]);
+		var output = Start.InGame(data, "wait 0.3\nshow\nclick RemindButton\nwait 0.3\nshow");
 		Assert.Matches(@"Title ""Enjoying the game\?""\s+Message ""Please rate this game.""\s+DoneButton \[button\]\s+Text ""Review now""\s+"
 			+ @"RemindButton \[button\]\s+Text ""Later""\s+CancelButton \[button\]\s+Text ""No thanks""", Start.Screen(output, 0));
 		Assert.DoesNotContain("key[ApplicationStartInst]", output);
 		Assert.DoesNotContain("ReviewDialog", Start.Screen(output, 1));
-		Assert.Equal("i0", Prefs(data)["key_access_count"]);
-		Assert.False(Prefs(data).ContainsKey("key_review_done"));
+		Assert.Equal("i0", SaveData.Prefs(data)["key_access_count"]);
+		Assert.False(SaveData.Prefs(data).ContainsKey("key_review_done"));
 
 		SetPref(data, "key_access_count", "i2");
-		output = Run(data, "wait 0.3\nclick DoneButton\nwait 0.3\nshow\nfocus\nwait 0.3\nshow\nclick DebugButton\nwait 0.3\nclick DebugAddItemButton\nshow");
+		output = Start.InGame(data, "wait 0.3\nclick DoneButton\nwait 0.3\nshow\nfocus\nwait 0.3\nshow\nclick DebugButton\nwait 0.3\nclick DebugAddItemButton\nshow");
 		Assert.Contains("[Application] OpenURL market://details?id=example.growapp", Start.After(output, "click DoneButton"));
 		Assert.DoesNotContain("Thanks for your review", Start.Screen(output, 0));
 		Assert.Matches(@"Infomation ""Thanks for your review! Here is a bonus item.""\s+MyCoin ""You have 1""", Start.Screen(output, 1));
 		Assert.Contains("MyCoin \"You have 2\"", Start.Screen(output, 2));
-		Assert.Equal("i1", Prefs(data)["key_review_done"]);
+		Assert.Equal("i1", SaveData.Prefs(data)["key_review_done"]);
 	}
 
 	// ---- The rules the menus rest on, through the game's own classes (in this process).
-
-	static T Set<T>(T obj, string field, object value) {
-		for (var type = obj.GetType(); type != null; type = type.BaseType) {
-			var f = type.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-			if (f != null) { f.SetValue(obj, value); return obj; }
-		}
-		throw new ArgumentException(field);
-	}
 
 	static GameObject Go(string name, GameObject parent, bool ui = false) {
 		var go = new GameObject(name);
@@ -181,12 +160,12 @@ public class MenuTests {
 			var button = Go(field, items, true);
 			button.AddComponent<Button>();
 			Go("Text", button, true).AddComponent<Text>();
-			Set(menu, field, button);
+			Start.SetField(menu, field, button);
 		}
-		Set(menu, "items", items);
-		Set(menu, "upArrow", Go("UpArrow", root));
-		Set(menu, "downArrow", Go("DownArrow", root));
-		Set(menu, "subMenuButtonTitle", Go("Text", root, true).AddComponent<Text>());
+		Start.SetField(menu, "items", items);
+		Start.SetField(menu, "upArrow", Go("UpArrow", root));
+		Start.SetField(menu, "downArrow", Go("DownArrow", root));
+		Start.SetField(menu, "subMenuButtonTitle", Go("Text", root, true).AddComponent<Text>());
 		try {
 			root.SetActive(true);
 			Frames(1);

@@ -15,17 +15,8 @@ using Route = jp.co.Fentatro.CQGrowApp.StoryRouteManager.Route;
 public class ProgressionTests {
 	const string ForceLevelUp = "click DebugButton\nclick DebugLevelUpButton\n";
 
-	static string Game(string data, string commands) { return Start.Run(data, commands, "--scene", "InGame"); }
-
 	// A game saved once the first launch's help is closed, then changed.
-	static string Saved(Action<PlayData> change) {
-		var data = Start.NewData();
-		Game(data, "wait 0.3\nclick CloseButton");
-		var play = SaveData.Read(data);
-		change(play);
-		SaveData.Write(data, play);
-		return data;
-	}
+	static string Saved(Action<PlayData> change) { return SaveData.Saved("wait 0.3\nclick CloseButton", change); }
 
 	// The children an `inspect` of the holder (its n-th) listed.
 	static string Children(string output, string holder, int n = 0) {
@@ -37,7 +28,7 @@ public class ProgressionTests {
 		// Three of the five stocked items used: two wild monsters on the island.
 		var data = Saved(p => p.stockItems.RemoveRange(0, 3));
 		var poll = string.Concat(Enumerable.Repeat("wait 0.25\ninspect TargetSpowner/chara01_0(Clone)/Body\ninspect LvUpCamera\ninspect LevelUpText\n", 36));
-		var output = Game(data, "wait 0.3\ninspect Island/EnemyHolder\nclick LargeItemButton\nclick LargeItemButton\nwait 2.5\nshow\n"
+		var output = Start.InGame(data, "wait 0.3\ninspect Island/EnemyHolder\nclick LargeItemButton\nclick LargeItemButton\nwait 2.5\nshow\n"
 			+ "inspect Island/EnemyHolder\n" + poll + "wait 2\nshow\ninspect CharacterHolder\ninspect StageHolder");
 		Assert.Equal("chara01_0(Clone), chara01_0(Clone)", Children(output, "Island/EnemyHolder"));
 		var locked = Start.Screen(output);
@@ -69,7 +60,7 @@ public class ProgressionTests {
 
 	[Fact]
 	public void TheEvolutionInfoClosesOrSharesIntoTheBonusStageAndThenTheStoryPages() {
-		var output = Game(Start.NewData(), "wait 0.3\nclick CloseButton\nwait 0.2\nshow\nclick CloseButton\nwait 0.2\nshow\nclick NextButton\nshow\n"
+		var output = Start.InGame(Start.NewData(), "wait 0.3\nclick CloseButton\nwait 0.2\nshow\nclick CloseButton\nwait 0.2\nshow\nclick NextButton\nshow\n"
 			+ "click NextButton\nwait 0.5\nshow\n" + ForceLevelUp + "wait 12\nshow\nclick TwitterButton\ninspect EvolutionInfomation\nwait 1\nshow\nwait 17\nshow");
 		var info = Start.Screen(output);
 		Assert.Contains("CompleteRate \"Completion 0%\"", info);
@@ -96,12 +87,12 @@ public class ProgressionTests {
 	[Fact]
 	public void TheBranchingLevelOpensTheRouteChoiceWhichARestartReopensAndTheAnswerSetsTheRoute() {
 		var data = Saved(p => { p.level = 3; p.clearedRoute.Add(Route.Route1); });
-		var first = Game(data, "wait 0.3\n" + ForceLevelUp + "wait 12\nshow");
+		var first = Start.InGame(data, "wait 0.3\n" + ForceLevelUp + "wait 12\nshow");
 		Assert.Contains("StoryRouteView(Clone)\n        Contents \"Your monster has grown strong.\"", Start.Screen(first));
 		var saved = SaveData.Read(data);
 		Assert.True(saved.level == 4 && saved.isRouteSelecting && saved.productTimers[ExpItem.ItemType.Small].IsSuspend());
 
-		var output = Game(data, "wait 0.3\nshow\nclick NextButton\nshow\nclick NextButton\nwait 0.5\nshow\nclick Answer2Button\nshow\n"
+		var output = Start.InGame(data, "wait 0.3\nshow\nclick NextButton\nshow\nclick NextButton\nwait 0.5\nshow\nclick Answer2Button\nshow\n"
 			+ "click Answer1Button\nwait 0.5\nshow\ninspect StageHolder");
 		Assert.Contains("Contents \"Your monster has grown strong.\"", Start.Screen(output));
 		Assert.Contains("Contents \"Now it must choose its path.\"", Start.Screen(output, 1));
@@ -125,7 +116,7 @@ public class ProgressionTests {
 	public void TheLastSideRouteEndsWithTheAllClearAndRestartsKeepingTheClearedMonsters() {
 		var data = Saved(p => { p.level = 4; p.storyRoute = Route.Route3; p.clearedRoute.AddRange(new[] { Route.Route1, Route.Route2 }); p.clearCount = 2; });
 		// Holding a scrolling text speeds it up.
-		var output = Game(data, "wait 0.3\n" + ForceLevelUp + "wait 2.5\nshow\npress ClearScrollMessage\nwait 9\nshow\npress AllClearScrollMessage\n"
+		var output = Start.InGame(data, "wait 0.3\n" + ForceLevelUp + "wait 2.5\nshow\npress ClearScrollMessage\nwait 9\nshow\npress AllClearScrollMessage\n"
 			+ "wait 15\nshow\ninspect CharacterHolder\ninspect StageHolder");
 		Assert.Contains("[Analytics] clear / all / all / 3", output);
 		var ending = Start.Screen(output);
@@ -151,12 +142,12 @@ public class ProgressionTests {
 	[Fact]
 	public void AnEndingCutShortResumesOnTheNextLaunchAndEndsWithTheClearInfo() {
 		var data = Saved(p => { p.level = 4; p.storyRoute = Route.Route1; });
-		Game(data, "wait 0.3\n" + ForceLevelUp + "wait 2.5");
+		Start.InGame(data, "wait 0.3\n" + ForceLevelUp + "wait 2.5");
 		var saved = SaveData.Read(data);
 		Assert.Equal((5, 1), (saved.level, saved.clearCount));
 		Assert.Equal(new[] { Route.Route1 }, saved.clearedRoute);
 
-		var output = Game(data, "wait 2.5\nshow\npress ClearScrollMessage\nwait 15\nshow\nclick CloseButton\nwait 0.3\nshow");
+		var output = Start.InGame(data, "wait 2.5\nshow\npress ClearScrollMessage\nwait 15\nshow\nclick CloseButton\nwait 0.3\nshow");
 		var ending = Start.Screen(output);
 		Assert.Contains("EndingImage <ending1>", ending);
 		Assert.Contains("Text \"The monster became king of the island.\\nThe end.\"", ending);

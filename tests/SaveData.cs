@@ -10,7 +10,8 @@ using jp.co.Fentatro.CQGrowApp.Common;
 static class SaveData {
 	const string Key = "playData";
 
-	static Dictionary<string, string> Prefs(string dataFolder) {
+	/// All the PlayerPrefs saved in DATA/prefs.json (none when there is no file).
+	public static Dictionary<string, string> Prefs(string dataFolder) {
 		var path = Path.Combine(dataFolder, "prefs.json");
 		return File.Exists(path) ? JsonSerializer.Deserialize<Dictionary<string, string>>(File.ReadAllText(path)) : new Dictionary<string, string>();
 	}
@@ -28,6 +29,26 @@ static class SaveData {
 		using var stream = new MemoryStream();
 		new BinaryFormatter().Serialize(stream, data);
 		prefs[Key] = "s" + Convert.ToBase64String(stream.ToArray());
+		WritePrefs(dataFolder, prefs);
+	}
+
+	/// Replaces all the PlayerPrefs in DATA/prefs.json.
+	public static void WritePrefs(string dataFolder, Dictionary<string, string> prefs) {
 		File.WriteAllText(Path.Combine(dataFolder, "prefs.json"), JsonSerializer.Serialize(prefs));
+	}
+
+	/// Changes the saved PlayData in place.
+	public static void Change(string dataFolder, Action<PlayData> change) {
+		var play = Read(dataFolder);
+		change(play);
+		Write(dataFolder, play);
+	}
+
+	/// A new data folder in which the game scene has run the commands once (closing the first launch's help),
+	/// its saved game then changed as a test needs.
+	public static string Saved(string commands, Action<PlayData> change) {
+		var data = Start.NewDataAfter(commands);
+		Change(data, change);
+		return data;
 	}
 }

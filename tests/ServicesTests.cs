@@ -3,7 +3,6 @@ using System.Buffers.Binary;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Text.Json;
 using System.Text.RegularExpressions;
 using System.Threading;
 using Astro.Ads;
@@ -20,20 +19,10 @@ public class ServicesTests {
 	const string Devices = "(test ad for SIMULATOR, TEST_DEVICE_ID_1, TEST_DEVICE_ID_2, TEST_DEVICE_ID_3, TEST_DEVICE_ID_4, TEST_DEVICE_ID_5, TEST_DEVICE_ID_6)";
 
 	/// A saved game whose first launch has ended (help closed), so the next start is a normal boot.
-	static string Booted() {
-		var data = Start.NewData();
-		Start.Run(data, "wait 0.3\nclick CloseButton\nwait 0.3", "--scene", "InGame");
-		return data;
-	}
+	static string Booted() { return Start.NewDataAfter("wait 0.3\nclick CloseButton\nwait 0.3"); }
 
 	static void Ordered(string output, params string[] lines) {
 		Assert.Matches(string.Join("[\\s\\S]*", lines.Select(Regex.Escape)), output);
-	}
-
-	static int Count(string text, string part) { return Regex.Matches(text, Regex.Escape(part)).Count; }
-
-	static Dictionary<string, string> Prefs(string data) {
-		return JsonSerializer.Deserialize<Dictionary<string, string>>(File.ReadAllText(Path.Combine(data, "prefs.json")));
 	}
 
 	static (int, int) PngSize(string path) {
@@ -44,18 +33,16 @@ public class ServicesTests {
 	[Fact]
 	public void AdsManagerShowsEachStagesBannerHidesItUnderOverlaysAndItsVideoStartsTheBonusStage() {
 		var data = Start.NewData();
-		var first = Start.Run(data, "wait 0.3\nshow\nclick CloseButton\nwait 0.3", "--scene", "InGame");
+		var first = Start.InGame(data, "wait 0.3\nshow\nclick CloseButton\nwait 0.3");
 		// First launch: every controller is initialised, but no banner is shown.
 		Assert.Contains("[AMoAd] load ShimaFooterBanner", first);
 		Assert.Contains("[UnityAds] init UnityAds", first);
 		Assert.DoesNotContain("shown at Bottom", first);
 		Assert.DoesNotContain("HomeHeaderBanner", Start.Screen(first));
 
-		var save = SaveData.Read(data);
-		save.smallExpItemZeroAdsTimer.time = DateTime.Now.AddSeconds(-400);
-		SaveData.Write(data, save);
+		SaveData.Change(data, save => save.smallExpItemZeroAdsTimer.time = DateTime.Now.AddSeconds(-400));
 		var drags = string.Concat(new[] { 667, 567, 767, 467, 867, 367 }.Select(y => "drag 0 " + y + " 750 " + y + "\n"));
-		var output = Start.Run(data, "wait 0.3\nshow\nclick GoingOutButton\nwait 0.5\nshow\n" + drags + "wait 0.3\nshow\nclick PlayButton\nwait 1.5\nshow", "--scene", "InGame");
+		var output = Start.InGame(data, "wait 0.3\nshow\nclick GoingOutButton\nwait 0.5\nshow\n" + drags + "wait 0.3\nshow\nclick PlayButton\nwait 1.5\nshow");
 		Assert.Contains("InterStitial key[ApplicationStartInst] maxCount:2   :  count:1", output);
 		Ordered(output, "[AdMob] banner ca-app-pub-0000000000000000/HomeFooterBanner shown at Bottom", "> wait 0.3");
 		Assert.Contains("HomeHeaderBanner", Start.Screen(output, 0));
@@ -73,32 +60,32 @@ public class ServicesTests {
 	[Fact]
 	public void AdMobBannerStartsHiddenAtTheBottomAndOneInterstitialServesAllAndIsRequestedAgainAfterClosing() {
 		var data = Booted();
-		Start.Run(data, "wait 0.1", "--scene", "InGame");
-		var output = Start.Run(data, "wait 1.5", "--scene", "InGame");
+		Start.InGame(data, "wait 0.1");
+		var output = Start.InGame(data, "wait 1.5");
 		var banner = "[AdMob] banner ca-app-pub-0000000000000000/HomeFooterBanner";
 		Ordered(output, banner + " 320x50 at Bottom", banner + " loaded " + Devices, banner + " hidden", banner + " shown at Bottom");
 		// Five interstitial controllers, one request (the first's unit) until it closes.
-		Assert.Equal(2, Count(output, Unit + " load\n"));
-		Assert.Equal(Count(output, "[AdMob] interstitial"), Count(output, Unit));
+		Assert.Equal(2, Start.Count(output, Unit + " load\n"));
+		Assert.Equal(Start.Count(output, "[AdMob] interstitial"), Start.Count(output, Unit));
 		Ordered(output, "InterStitial key[ApplicationStartInst] maxCount:2   :  count:2", Unit + " loaded " + Devices,
 			Unit + " shown", Unit + " closed", Unit + " destroyed", Unit + " load\n", Unit + " loaded " + Devices);
-		Assert.Equal(1, Count(output, Unit + " shown"));
+		Assert.Equal(1, Start.Count(output, Unit + " shown"));
 	}
 
 	[Fact]
 	public void PublishCheckersEnablePublishingAtStart() {
 		var data = Booted();
-		var output = Start.Run(data, "wait 0.1\nshow", "--scene", "InGame");
+		var output = Start.InGame(data, "wait 0.1\nshow");
 		// The ads checker's event initialised the ad manager's controllers, and the sub menu offers the games.
 		Assert.Contains("[AndC] load TriggerInst", output);
 		Assert.Contains("GameButton [button]", Start.Screen(output));
 		// The review checker lets the review manager count this visit.
-		Assert.Equal("i1", Prefs(data)["key_access_count"]);
+		Assert.Equal("i1", SaveData.Prefs(data)["key_access_count"]);
 	}
 
 	[Fact]
 	public void AnalyticsReceivesEveryTrackingCallWithItsCategoryActionLabelAndValue() {
-		var output = Start.Run(Start.NewData(), "wait 0.3\nclick CloseButton\nwait 0.3\nclick LineButton\nwait 0.3\nclick DebugButton\nclick DebugLevelUpButton\nwait 1.5", "--scene", "InGame");
+		var output = Start.InGame(Start.NewData(), "wait 0.3\nclick CloseButton\nwait 0.3\nclick LineButton\nwait 0.3\nclick DebugButton\nclick DebugLevelUpButton\nwait 1.5");
 		Ordered(output, "[Analytics] boot / initial / boot / 0", "[Analytics] boot / helpend / helpend / 0",
 			"[Analytics] evolution / line / button / 0", "[Analytics] stageclear / stage / stage / 2");
 	}
@@ -109,23 +96,23 @@ public class ServicesTests {
 		var cache = Path.Combine(data, "cache");
 		Directory.CreateDirectory(cache);
 		File.WriteAllText(Path.Combine(cache, "stale.png"), "old");
-		var output = Start.Run(data, "wait 0.3\nclick CloseButton\nwait 0.3\nclick LineButton\nwait 0.5", "--scene", "InGame");
+		var output = Start.InGame(data, "wait 0.3\nclick CloseButton\nwait 0.3\nclick LineButton\nwait 0.5");
 		// The first launch emptied the cache; both looks were captured at the screen's size, then shared once.
 		Assert.False(File.Exists(Path.Combine(cache, "stale.png")));
 		Assert.Equal((750, 1334), PngSize(Path.Combine(cache, "collection_item_10.png")));
 		Assert.Equal((750, 1334), PngSize(Path.Combine(cache, "complete_collection_item_10.png")));
-		Assert.Equal(1, Count(output, "[SocialSharer] share Line: My monster evolved! [" + Path.Combine(cache, "collection_item_10.png") + "]"));
+		Assert.Equal(1, Start.Count(output, "[SocialSharer] share Line: My monster evolved! [" + Path.Combine(cache, "collection_item_10.png") + "]"));
 
 		// An existing capture is kept; the SNS image is written from SNS/<id> once, then reused.
 		File.WriteAllText(Path.Combine(cache, "complete_collection_item_10.png"), "kept");
 		File.Delete(Path.Combine(cache, "collection_item_10.png"));
-		output = Start.Run(data, "click SubMenuButton\nwait 0.6\nclick CollectionBookButton\nwait 0.3\nclick LineButton\nwait 0.3\nclick TwitterButton\nwait 0.3", "--scene", "InGame");
+		output = Start.InGame(data, "click SubMenuButton\nwait 0.6\nclick CollectionBookButton\nwait 0.3\nclick LineButton\nwait 0.3\nclick TwitterButton\nwait 0.3");
 		Assert.Equal("kept", File.ReadAllText(Path.Combine(cache, "complete_collection_item_10.png")));
 		Assert.Equal((750, 1334), PngSize(Path.Combine(cache, "collection_item_10.png")));
 		var sns = Path.Combine(cache, "sns_item_10.png");
 		Assert.Equal((4, 4), PngSize(sns));
 		File.WriteAllText(sns, "kept");
-		output = Start.Run(data, "click SubMenuButton\nwait 0.6\nclick CollectionBookButton\nwait 0.3\nclick TwitterButton\nwait 0.3", "--scene", "InGame");
+		output = Start.InGame(data, "click SubMenuButton\nwait 0.6\nclick CollectionBookButton\nwait 0.3\nclick TwitterButton\nwait 0.3");
 		Assert.Contains("[" + sns + "]", output);
 		Assert.Equal("kept", File.ReadAllText(sns));
 	}
@@ -133,7 +120,7 @@ public class ServicesTests {
 	[Fact]
 	public void ShareBannerSharesTheSpawnableMonsterAndShareButtonsEnableTogether() {
 		var data = Booted();
-		var output = Start.Run(data, "click SubMenuButton\nwait 0.6\nclick CollectionBookButton\nwait 0.3\nshow\nclick BookCloseButton\nwait 20\nclick BonusBanner\nwait 0.3\nshow\nclick LineButton\nwait 0.5", "--scene", "InGame");
+		var output = Start.InGame(data, "click SubMenuButton\nwait 0.6\nclick CollectionBookButton\nwait 0.3\nshow\nclick BookCloseButton\nwait 20\nclick BonusBanner\nwait 0.3\nshow\nclick LineButton\nwait 0.5");
 		var book = Start.Screen(output, 0);
 		// The current stage's page shares; a locked page has both buttons off; Facebook is hidden everywhere.
 		Assert.Matches(@"TwitterButton \[button\][\s\S]*LineButton \[button\]", book);
@@ -149,26 +136,15 @@ public class ServicesTests {
 
 	[Fact]
 	public void CatsSendsTheConversionThroughTheAndroidBridgeAtStart() {
-		var output = Start.Run(Start.NewData(), "wait 0.1", "--scene", "InGame");
+		var output = Start.InGame(Start.NewData(), "wait 0.1");
 		Ordered(output, "[Android] com.unity3d.player.UnityPlayer.currentActivity", "[Android] currentActivity.getApplicationContext()",
 			"[Android] new jp.co.cats.android.CatsAdManager(getApplicationContext)", "[Android] jp.co.cats.android.CatsAdManager.sendConversion()");
 	}
 
 	// The rules, on the engine in this process.
 
-	static List<string> InProcess() {
-		var log = new List<string>();
-		EngineHost.DataFolder = Start.NewData();
-		EngineHost.Output = line => { lock (log) log.Add(line); };
-		return log;
-	}
-
 	static void Pump(Func<bool> until) {
 		for (var end = DateTime.Now.AddSeconds(5); !until() && DateTime.Now < end; Thread.Sleep(10)) EngineHost.Frame(1 / 30f);
-	}
-
-	static void Set(object target, string field, object value) {
-		target.GetType().GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(target, value);
 	}
 
 	static void Gone(params UnityEngine.Object[] objects) {
@@ -184,7 +160,7 @@ public class ServicesTests {
 
 	[Fact]
 	public void InterstitialShowsOnEveryNthCallOfItsKeyCountingAcrossRunsAndNeverForAnUnlistedKey() {
-		var log = InProcess();
+		var log = Start.InProcess();
 		var masters = new GameObject("MasterDataManager").AddComponent<MasterDataManager>();
 		var checker = new GameObject("AdsPublishChecker").AddComponent<AdsPublishChecker>();
 		var root = new GameObject("AdsManager");
@@ -210,7 +186,7 @@ public class ServicesTests {
 
 	[Fact]
 	public void SocialSharerRelaysDoneAndCancelOnlyToTheNetworkThatShared() {
-		var log = InProcess();
+		var log = Start.InProcess();
 		var analytics = new GameObject("CGoogleAnalytics").AddComponent<CGoogleAnalytics>();
 		var go = new GameObject("Share");
 		go.SetActive(false);
@@ -218,9 +194,9 @@ public class ServicesTests {
 		foreach (var network in new[] { "twitter", "line", "facebook" }) {
 			var button = Child(go, network);
 			button.AddComponent<Button>();
-			Set(sharer, network, button);
+			Start.SetField(sharer, network, button);
 		}
-		Set(sharer, "point", "book");
+		Start.SetField(sharer, "point", "book");
 		try {
 			go.SetActive(true);
 			var calls = new List<string>();
@@ -246,7 +222,7 @@ public class ServicesTests {
 
 	[Fact]
 	public void ScreenCaptureWritesThePngAtTheGivenOrScreenSizeAndCallsBackOnTheMainThread() {
-		InProcess();
+		Start.InProcess();
 		var resources = new GameObject("ResourceManager").AddComponent<ResourceManager>();
 		var camera = new GameObject("CaptureCamera");
 		var capture = camera.AddComponent<ScreenCaptureManager>();
@@ -262,7 +238,7 @@ public class ServicesTests {
 
 			holder.SetActive(false);
 			var changer = holder.AddComponent<CameraChanger>();
-			Set(changer, "captureCamera", camera.transform);
+			Start.SetField(changer, "captureCamera", camera.transform);
 			holder.SetActive(true);
 			bool done = false;
 			changer.CaptureBase(() => done = true);

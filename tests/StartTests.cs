@@ -39,9 +39,9 @@ public class StartTests {
 	[Fact]
 	public void HelpPagesFollowAndClosingTheLastEndsTheFirstLaunch() {
 		var data = Start.NewData();
-		var output = Start.Run(data, "wait 0.5\nshow\nclick NextButton\nwait 1\nshow\nclick NextButton\nwait 1\nshow\npress CloseButton\nrelease CloseButton\nwait 0.5\nshow", "--scene", "InGame");
+		var output = Start.InGame(data, "wait 0.5\nshow\nclick NextButton\nwait 1\nshow\nclick NextButton\nwait 1\nshow\npress CloseButton\nrelease CloseButton\nwait 0.5\nshow");
 		var first = Start.Screen(output, 0);
-		Assert.Equal(3, Count(first, "HelpItem(Clone)"));
+		Assert.Equal(3, Start.Count(first, "HelpItem(Clone)"));
 		Assert.Contains("PrevButton [button, not interactable]", first);
 		Assert.Matches(@"Markers\s+Marker\(Clone\)\s+On\s+Off \[hidden\]", first);
 		var second = Start.Screen(output, 1);
@@ -49,7 +49,7 @@ public class StartTests {
 		var last = Start.Screen(output, 2);
 		Assert.Contains("NextButton [button, not interactable]", last);
 		// The marker of the shown page is the only one lit.
-		Assert.Equal(2, Count(last, "On [hidden]"));
+		Assert.Equal(2, Start.Count(last, "On [hidden]"));
 		Assert.Matches(@"On\s+Off \[hidden\]\s+DebugMenu", last);
 
 		var evolution = Start.Screen(output, 3);
@@ -57,12 +57,6 @@ public class StartTests {
 		Assert.Contains("CompleteRate \"Completion 0%\"", evolution);
 		Assert.Contains("CollectionName \"Main monster Lv1\"", evolution);
 
-		Assert.DoesNotContain("Help(Clone)", Start.Run(data, "show", "--scene", "InGame"));
-	}
-
-	static int Count(string text, string part) {
-		int n = 0;
-		for (int at = text.IndexOf(part); at >= 0; at = text.IndexOf(part, at + 1)) n++;
-		return n;
+		Assert.DoesNotContain("Help(Clone)", Start.InGame(data, "show"));
 	}
 }
