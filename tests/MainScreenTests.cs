@@ -160,19 +160,13 @@ public class MainScreenTests {
 
 	// Rules, through the game's own classes in this process.
 
-	static T Add<T>(List<GameObject> made, string name = "Go") where T : Component {
-		var go = new GameObject(name);
-		made.Add(go);
-		return go.AddComponent<T>();
-	}
-
 	[Fact]
 	public void ItemsAreProducedUpToTheirLimitsAndTheTimerRestartsBeforeTheChangeIsSaved() {
 		var made = new List<GameObject>();
 		try {
-			Add<MasterDataManager>(made);
-			Add<GameLevelManager>(made);
-			var items = Add<ExpItemManager>(made);
+			Start.Add<MasterDataManager>(made);
+			Start.Add<GameLevelManager>(made);
+			var items = Start.Add<ExpItemManager>(made);
 			// A new game: large items full with their timer paused, the stock full.
 			Assert.Equal((3, 5), (items.CountPossessionItem(L), items.CountStockItem()));
 			Assert.True(items.IsSuspend(L));
@@ -215,19 +209,19 @@ public class MainScreenTests {
 	public void TheGaugeCountsUpToTheTargetLevelsUpAtItsMaximumAndScalesTheBrazier() {
 		var made = new List<GameObject>();
 		try {
-			Add<MasterDataManager>(made);
-			var level = Add<GameLevelManager>(made);
+			Start.Add<MasterDataManager>(made);
+			var level = Start.Add<GameLevelManager>(made);
 			var container = EngineHost.CreatePrefab("SoulContainer");
 			made.Add(container);
 			new GameObject("Flame").AddComponent<ParticleSystem>().transform.SetParent(container.transform, false);
 			container.GetComponentInChildren<ParticleSystem>().startSize = 2;
 			container.AddComponent<ParticleScaler>();
-			var brazier = Add<BrazierController>(made, "Brazier");
+			var brazier = Start.Add<BrazierController>(made, "Brazier");
 			Start.SetField(brazier, "soulContainer", container);
-			var gauge = Add<ExpGauge>(made, "ExpGauge");
-			var value = Add<Text>(made, "Value");
-			Start.SetField(gauge, "Gauge", Add<Image>(made, "Gauge"));
-			Start.SetField(gauge, "Frame", Add<Transform>(made, "Frame").gameObject);
+			var gauge = Start.Add<ExpGauge>(made, "ExpGauge");
+			var value = Start.Add<Text>(made, "Value");
+			Start.SetField(gauge, "Gauge", Start.Add<Image>(made, "Gauge"));
+			Start.SetField(gauge, "Frame", Start.Add<Transform>(made, "Frame").gameObject);
 			Start.SetField(gauge, "Value", value);
 			gauge.OnProgress.AddListener(brazier.SetScale);
 			int levelUps = 0;

@@ -159,20 +159,14 @@ public class ProgressionTests {
 
 	// Rules, through the game's own classes in this process.
 
-	static T Add<T>(List<GameObject> made) where T : Component {
-		var go = new GameObject(typeof(T).Name);
-		made.Add(go);
-		return go.AddComponent<T>();
-	}
-
 	[Fact]
 	public void TheBranchingLevelMarksTheChoiceAndClearsCountOnceEachRoute() {
 		var made = new List<GameObject>();
 		try {
-			Add<MasterDataManager>(made);
-			Add<CGoogleAnalytics>(made);
-			var level = Add<GameLevelManager>(made);
-			var routes = Add<StoryRouteManager>(made);
+			Start.Add<MasterDataManager>(made);
+			Start.Add<CGoogleAnalytics>(made);
+			var level = Start.Add<GameLevelManager>(made);
+			var routes = Start.Add<StoryRouteManager>(made);
 			EngineHost.Frame(0.03f);
 			level.AddExp(10);
 			level.AddExp(10);
@@ -227,12 +221,12 @@ public class ProgressionTests {
 	[Fact]
 	public void TheRouteSelectMapsAnswersToRoutesWithTwoQuestionsOrOneOfThree() {
 		var made = new List<GameObject>();
-		Add<MasterDataManager>(made);
+		Start.Add<MasterDataManager>(made);
 		var texts = (Dictionary<string, string>)typeof(LanguageMaster).GetField("_dic", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(MasterDataManager.Instance.Language);
 		var question2 = texts["question2"];
 		try {
-			Add<GameLevelManager>(made);
-			Add<StoryRouteManager>(made).clearedRoute.AddRange(new[] { Route.Route2, Route.Route3 });
+			Start.Add<GameLevelManager>(made);
+			Start.Add<StoryRouteManager>(made).clearedRoute.AddRange(new[] { Route.Route2, Route.Route3 });
 			const string first = "A storm is coming. What will you do?";
 			// The second answer is stamped once both routes it leads to are cleared.
 			Assert.Equal(first + " -+ Route1", Choose(0));
