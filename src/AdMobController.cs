@@ -44,8 +44,7 @@ public class AdMobController : MonoBehaviour {
     public bool isInitialize = false;
 
     public void Init() {
-        // The Android unit id is always the one used here.
-        adUnitId = androidAdId;
+        adUnitId = Application.platform == RuntimePlatform.IPhonePlayer ? iOSAdId : androidAdId;
         testDevices.Add("TEST_DEVICE_ID_1");
         testDevices.Add("TEST_DEVICE_ID_2");
         testDevices.Add("TEST_DEVICE_ID_3");

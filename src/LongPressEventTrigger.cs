@@ -8,7 +8,7 @@ using UnityEngine.Serialization;
 /// Fires OnLongPress repeatedly every repeatInterval seconds while held, using unscaled time so it
 /// still works when timeScale is zero.
 /// </summary>
-public class LongPressEventTrigger : MonoBehaviour, IPointerDownHandler, IPointerUpHandler
+public class LongPressEventTrigger : MonoBehaviour, IPointerDownHandler, IPointerUpHandler, IPointerExitHandler
 {
 	private bool pressed = false;
 	private float nextActTime = 0f;

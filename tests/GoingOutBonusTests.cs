@@ -184,6 +184,26 @@ public class GoingOutBonusTests : IDisposable {
 		spowner.BonusClear();
 		Frames(0.1f);
 		Assert.Equal(0, bonus.childCount);
+		// A stage row whose model is missing spawns nothing.
+		Assert.Null(spowner.StageSpown(new StageItem(new Entity_Stage.Param { Id = 99, Level = 1, ModelPath = "no_such_stage" })));
+	}
+
+	[Fact]
+	public void AWalkingMonsterKeepsItsDestinationAndOneStandingStillTakesANewOne() {
+		InGame();
+		InGameSceneManager.Instance.OnTouchGoingOutButton();
+		Frames(0.1f);
+		var monster = GameObject.Find("Island/EnemyHolder").GetComponentInChildren<TargetController>();
+		var agent = monster.GetComponent<NavMeshAgent>();
+		var destination = agent.destination;
+		// Walking along x at the agent's speed, 3.5 a second.
+		for (int i = 0; i < 30; i++) {
+			monster.transform.position += new Vector3(agent.speed / 30, 0, 0);
+			EngineHost.Frame(1 / 30f);
+		}
+		Assert.Equal(destination, agent.destination);
+		Frames(0.5f);
+		Assert.NotEqual(destination, agent.destination);
 	}
 
 	[Fact]

@@ -243,6 +243,12 @@ public class MainScreenTests {
 			Assert.Equal("0000/0010", value.text);
 			Assert.Equal(1, levelUps);
 			Assert.Equal(0f, flame.startSize);
+			// Hiding and showing the brazier toggles its container, not the prefab.
+			brazier.DisEnabled();
+			Assert.False(flame.gameObject.activeInHierarchy);
+			Assert.True(container.activeSelf);
+			brazier.Enabled();
+			Assert.True(flame.gameObject.activeInHierarchy);
 		} finally {
 			foreach (var go in made) UnityEngine.Object.DestroyImmediate(go);
 		}

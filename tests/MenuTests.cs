@@ -50,8 +50,10 @@ public class MenuTests {
 			play.clearedRoute = new List<StoryRouteManager.Route> { StoryRouteManager.Route.Route1 };
 			play.clearCount = 1;
 		});
-		var output = Start.InGame(data, "wait 0.5\nclick SubMenuButton\nwait 0.5\nclick CollectionBookButton\nwait 1\nshow\n"
+		// The game scene loaded a second time builds the book's monsters again.
+		var output = Start.InGame(data, "wait 0.5\nscene InGame\nwait 0.5\nclick SubMenuButton\nwait 0.5\nclick CollectionBookButton\nwait 1\nshow\n"
 			+ "click TwitterButton\nclick LineButton\nwait 1\nclick NextButton\nwait 0.5\nshow");
+		Assert.DoesNotContain("Exception", output);
 		var book = Start.Screen(output, 0);
 		var names = Regex.Matches(book, "CollectionName \"([^\"]*)\"");
 		Assert.Equal(new[] { "Main monster Lv1", "Main monster Lv2", "Main monster Lv3", "Main monster Lv4", "Route1 monster Lv4",

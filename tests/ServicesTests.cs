@@ -185,6 +185,31 @@ public class ServicesTests {
 	}
 
 	[Fact]
+	public void OnIosTheAdUnitAndTheReviewPageAreTheIosOnes() {
+		var log = Start.InProcess();
+		var masters = new GameObject("MasterDataManager").AddComponent<MasterDataManager>();
+		var go = new GameObject("Issue13Platform");
+		go.SetActive(false);
+		var admob = go.AddComponent<AdMobController>();
+		Start.SetField(admob, "androidAdId", "android-unit");
+		Start.SetField(admob, "iOSAdId", "ios-unit");
+		Start.SetField(admob, "testDevices", new List<string>());
+		var review = go.AddComponent<ReviewManager>();
+		EngineHost.Platform = RuntimePlatform.IPhonePlayer;
+		try {
+			go.SetActive(true);
+			EngineHost.Frame(1 / 30f);
+			admob.Init();
+			review.ReviewDone(false);
+			Assert.Contains("[AdMob] banner ios-unit 320x50 at Bottom", log);
+			Assert.Contains("[Application] OpenURL itms-apps://itunes.apple.com/app/id000000000", log);
+		} finally {
+			EngineHost.Platform = RuntimePlatform.Android;
+			Gone(go, masters.gameObject);
+		}
+	}
+
+	[Fact]
 	public void SocialSharerRelaysDoneAndCancelOnlyToTheNetworkThatShared() {
 		var log = Start.InProcess();
 		var analytics = new GameObject("CGoogleAnalytics").AddComponent<CGoogleAnalytics>();
@@ -235,6 +260,9 @@ public class ServicesTests {
 			Assert.Equal(mainThread, calledOn);
 			Assert.Equal((64, 32), PngSize(path));
 			Assert.False(camera.GetComponent<Camera>().enabled);
+			// The render texture is let go once read.
+			Assert.Null(camera.GetComponent<Camera>().targetTexture);
+			Assert.Null(RenderTexture.active);
 
 			holder.SetActive(false);
 			var changer = holder.AddComponent<CameraChanger>();

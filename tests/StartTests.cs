@@ -1,4 +1,10 @@
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
+using jp.co.Fentatro.CQGrowApp;
+using jp.co.Fentatro.CQGrowApp.Common;
+using UnityEngine;
+using UnityEngine.EventSystems;
 using Xunit;
 
 /// The title screen, starting the game and the first launch (the start's own jobs).
@@ -58,5 +64,48 @@ public class StartTests {
 		Assert.Contains("CollectionName \"Main monster Lv1\"", evolution);
 
 		Assert.DoesNotContain("Help(Clone)", Start.InGame(data, "show"));
+	}
+
+	// The paged popups, on the engine in this process.
+
+	[Fact]
+	public void PagedPopupsCloseOnceFromTheLastPageAndASinglePageStaysPut() {
+		var log = Start.InProcess();
+		var made = new List<GameObject>();
+		try {
+			Start.Add<MasterDataManager>(made);
+			Start.Add<AudioManager>(made);
+			Start.Add<ResourceManager>(made);
+			var help = UnityEngine.Object.Instantiate(Popups.Help());
+			made.Add(help);
+			var manager = help.GetComponent<Help>();
+			Start.SetField(manager, "enableCloseButtonAllPage", true);
+			int closed = 0;
+			manager.OnClose.AddListener(() => closed++);
+			EngineHost.Frame(1 / 30f);
+			var buttons = help.GetComponentsInChildren<PopUpScrollViewItem>().Select(page => page.closeButton.gameObject).ToArray();
+			Assert.Equal(3, buttons.Count(button => button.activeSelf));
+			int before = log.Count;
+			ExecuteEvents.Execute(buttons[2], new PointerEventData(null), ExecuteEvents.pointerUpHandler);
+			Assert.Equal(1, closed);
+			Assert.Equal(1, log.Skip(before).Count(line => line.StartsWith("[Sound] sfx")));
+
+			var view = Start.Add<RectTransform>(made, "OnePage");
+			var snap = view.gameObject.AddComponent<SnapScrollRect>();
+			snap.content = Start.Add<RectTransform>(made, "Content");
+			snap.content.SetParent(view, false);
+			snap.horizontal = true;
+			snap.vertical = false;
+			snap.HorizontalPages = 1;
+			int updates = 0;
+			snap.OnUpdateSelect.AddListener((h, v) => updates++);
+			EngineHost.Frame(1 / 30f);
+			Assert.False(snap.Scroll(0, 0));
+			for (int i = 0; i < 10; i++) EngineHost.Frame(1 / 30f);
+			Assert.Equal(0, updates);
+		} finally {
+			foreach (var go in made) UnityEngine.Object.DestroyImmediate(go);
+			EngineHost.Output = System.Console.WriteLine;
+		}
 	}
 }

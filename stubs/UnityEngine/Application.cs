@@ -18,7 +18,7 @@ namespace UnityEngine {
 		public static string loadedLevelName { get { return Engine.sceneName; } }
 		public static string persistentDataPath { get { return EngineHost.DataFolder; } }
 		public static string temporaryCachePath { get { return Directory.CreateDirectory(Path.Combine(EngineHost.DataFolder, "cache")).FullName; } }
-		public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
+		public static RuntimePlatform platform { get { return EngineHost.Platform; } }
 		public static bool isEditor { get { return false; } }
 		public static void OpenURL(string url) { EngineHost.Report("Application", "OpenURL " + url); }
 		public static void Quit() { EngineHost.Report("Application", "Quit"); EngineHost.quit = true; }

@@ -24,6 +24,7 @@ namespace UnityEngine {
 		public static void Report(string source, string message) { Output?.Invoke("[" + source + "] " + message); }
 
 		public static void SetScreen(int width, int height) { Screen.width = width; Screen.height = height; }
+		public static RuntimePlatform Platform = RuntimePlatform.Android;
 		public static void RegisterScene(string name, Action build) { Engine.scenes[name] = build; }
 		public static GameObject CreatePrefab(string name) { return new GameObject(name) { prefabRoot = true }; }
 		public static void RegisterResource(string path, Object asset) { Resources.registered[path] = asset; }

@@ -43,16 +43,16 @@ namespace jp.co.Fentatro.CQGrowApp
 		}
 
 		/// <summary>
-		/// These toggle the serialized container asset, not the instance created in Init.
+		/// These toggle the container instance created in Init.
 		/// </summary>
 		public void DisEnabled()
 		{
-			soulContainer.SetActive(false);
+			_obj.SetActive(false);
 		}
 
 		public void Enabled()
 		{
-			soulContainer.SetActive(true);
+			_obj.SetActive(true);
 		}
 	}
 }

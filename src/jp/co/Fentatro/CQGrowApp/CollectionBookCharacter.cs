@@ -11,8 +11,7 @@ namespace jp.co.Fentatro.CQGrowApp
 		private TargetSpowner targetSpowner;
 
 		/// <summary>
-		/// Static, so the maps outlive this component; a second Start adds the same numbers again
-		/// and Add throws on the duplicate keys.
+		/// Static, so the maps outlive this component; Start empties them before filling them again.
 		/// </summary>
 		private static Dictionary<int, GameObject> _bookCharaList = new Dictionary<int, GameObject>();
 
@@ -21,6 +20,8 @@ namespace jp.co.Fentatro.CQGrowApp
 		private void Start()
 		{
 			int num = 0;
+			_bookCharaList.Clear();
+			_noMap.Clear();
 			foreach (KeyValuePair<int, Dictionary<StoryRouteManager.Route, CollectionItem>> collectionItem in CollectItemManager.Instance.CollectionItems)
 			{
 				foreach (CollectionItem value in collectionItem.Value.Values)

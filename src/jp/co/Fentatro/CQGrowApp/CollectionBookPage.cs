@@ -55,6 +55,7 @@ namespace jp.co.Fentatro.CQGrowApp {
 
 			this.next.enabled = false;
 			this.Level = level;
+			this.StoryRoute = route;
 
 			// 未コンプリートのキャラクタ表示
 			// 図鑑のキャラを押すと

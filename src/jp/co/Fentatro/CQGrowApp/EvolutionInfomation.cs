@@ -121,6 +121,10 @@ namespace jp.co.Fentatro.CQGrowApp
 		/// </summary>
 		public void SendTwitterEvolution()
 		{
+			// Like Capture for Facebook and LINE, nothing is sent without a collection item.
+			if (collectionItem == null) {
+				return;
+			}
 			// 画像を送る
 			string url = SingletonMonoBehaviour<ResourceManager>.Instance.GetSNSPath(collectionItem.id);
 			gameObject.GetComponentInChildren<SocialSharerManager>().SendTwitter(SingletonMonoBehaviour<MasterDataManager>.Instance.Language.getText("twitter_evolution"), null, url);

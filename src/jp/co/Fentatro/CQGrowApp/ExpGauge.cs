@@ -144,10 +144,10 @@ namespace jp.co.Fentatro.CQGrowApp
 
         private void UpdateIncrementPerFrame()
         {
-            // Frames per second at the current delta: at 60 fps with a target of 300, the step is
+            // Frames per second at the current delta: at 60 fps with 300 still to show, the step is
             // floor(300/60) = 5 per frame, and never less than 1.
             float targetFrameCount = 1.0f / Time.deltaTime;
-            incrementExpPerFrame = Mathf.FloorToInt((float)targetExp / targetFrameCount);
+            incrementExpPerFrame = Mathf.FloorToInt((float)(targetExp - displayExp) / targetFrameCount);
             if (incrementExpPerFrame < 1)
             {
                 incrementExpPerFrame = 1;

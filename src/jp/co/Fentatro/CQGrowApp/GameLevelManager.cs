@@ -67,8 +67,8 @@ namespace jp.co.Fentatro.CQGrowApp
 		public void LoadData (PlayData data) {
 			this.currentExp = data.currentExp;
 			this.level = data.level;
-			// The saved level must be a key in expMap, or loading throws.
-			maxExp = expMap [level];
+			// A saved level without an entry in expMap uses 9999, as LevelUp does.
+			maxExp = expMap.ContainsKey (level) ? expMap [level] : 9999;
 		}
 
 		public void SaveData (PlayData data) {

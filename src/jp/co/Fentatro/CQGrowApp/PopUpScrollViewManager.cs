@@ -102,9 +102,8 @@ namespace jp.co.Fentatro.CQGrowApp
                 }
             }
 
-            // When every page already has a button, the last page gets a second EventTrigger, so
-            // Close can fire twice.
-            if(lastScrollViewItem != null)
+            // When every page already has a button, the last page keeps the one it got above.
+            if(lastScrollViewItem != null && !enableCloseButtonAllPage)
             {
                 //最後のページはボタンつける（スクロール値変更は考慮せず、参考に作成したリスト表示のみで使用してください）
                 lastScrollViewItem.closeButton.gameObject.SetActive(true);

@@ -24,17 +24,30 @@ namespace jp.co.Fentatro.CQGrowApp
         #endregion
 
         private int stockNumLength;
+        private ExpItemManager expItemManager;
 
         private void Start()
         {
             // The starting text length in the inspector sets the pad width. For example, "000"
             // pads 7 to "007".
             stockNumLength = stockNum.text.Length;
-            ExpItemManager.Instance.OnUpdatePossessionItem.AddListener((item) =>
-            {
-                Display();
-            });
+            expItemManager = ExpItemManager.Instance;
+            expItemManager.OnUpdatePossessionItem.AddListener(OnUpdatePossessionItem);
             Display();
+        }
+
+        private void OnUpdatePossessionItem(ExpItem item)
+        {
+            Display();
+        }
+
+        private void OnDestroy()
+        {
+            // The manager may be destroyed first when the whole scene unloads.
+            if (expItemManager != null)
+            {
+                expItemManager.OnUpdatePossessionItem.RemoveListener(OnUpdatePossessionItem);
+            }
         }
 
 		void Update()

@@ -134,7 +134,7 @@ namespace jp.co.Fentatro.CQGrowApp {
 		{
 			string reviewUrl = string.Empty;
 
-			reviewUrl = androidReviewUrl;
+			reviewUrl = Application.platform == RuntimePlatform.IPhonePlayer ? iOSReviewUrl : androidReviewUrl;
 
 			if (setComplete) {
 				// Marks that the bonus should be granted when the app regains focus after the

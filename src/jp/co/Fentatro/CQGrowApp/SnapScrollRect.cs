@@ -302,6 +302,7 @@ namespace jp.co.Fentatro.CQGrowApp
         /// </summary>
         public bool ScrollHorizontal(bool isNext)
         {
+            int oldhIndex = hIndex;
             if (isNext)
             {
                 if (horizontalPages > (hIndex + 1))
@@ -316,11 +317,12 @@ namespace jp.co.Fentatro.CQGrowApp
                     hIndex--;
                 }
             }
-            return Scroll(hIndex, vIndex);
+            return Scroll(hIndex, vIndex) || oldhIndex != hIndex;
         }
 
         public bool ScrollVertical(bool isNext)
         {
+            int oldvIndex = vIndex;
             if (isNext)
             {
                 if (verticalPages > (vIndex + 1))
@@ -335,7 +337,7 @@ namespace jp.co.Fentatro.CQGrowApp
                     vIndex--;
                 }
             }
-            return Scroll(hIndex, vIndex);
+            return Scroll(hIndex, vIndex) || oldvIndex != vIndex;
         }
 
         /// <summary>
@@ -377,10 +379,11 @@ namespace jp.co.Fentatro.CQGrowApp
         /// <returns></returns>
         private Vector2 GetSnapPosition()
         {
-            // A disabled axis keeps its current position, so snapping never moves it.
+            // A disabled axis, or one with a single page, keeps its current position, so snapping
+            // never moves it.
             return new Vector2(
-                horizontal && horizontalPages > 0 ? hIndex * hPerPage : normalizedPosition.x,
-                vertical   && verticalPages   > 0 ? vIndex * vPerPage : normalizedPosition.y
+                horizontal && horizontalPages > 1 ? hIndex * hPerPage : normalizedPosition.x,
+                vertical   && verticalPages   > 1 ? vIndex * vPerPage : normalizedPosition.y
             );
         }
     }

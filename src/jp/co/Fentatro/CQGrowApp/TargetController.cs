@@ -99,10 +99,10 @@ namespace jp.co.Fentatro.CQGrowApp {
 			if (this.transform.position == this._agent.destination) {
 				this.onArraivedAtDestination.Invoke();
 				this._stopCount = 0;
-			} else if ((this._beforePosition.x - 1.0f) < this.transform.position.x
-                    && (this.transform.position.x < this._beforePosition.x + 1.0f)
-			        && (this._beforePosition.z - 1.0f) < this.transform.position.z
-			        && (this.transform.position.z < this._beforePosition.z + 1.0f)) {
+			} else if ((this._beforePosition.x - Time.deltaTime) < this.transform.position.x
+                    && (this.transform.position.x < this._beforePosition.x + Time.deltaTime)
+			        && (this._beforePosition.z - Time.deltaTime) < this.transform.position.z
+			        && (this.transform.position.z < this._beforePosition.z + Time.deltaTime)) {
 				++this._stopCount;
 				if (10 < this._stopCount) {
 					this.onArraivedAtDestination.Invoke();

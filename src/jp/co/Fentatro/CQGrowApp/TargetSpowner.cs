@@ -467,6 +467,10 @@ namespace jp.co.Fentatro.CQGrowApp
 				return null;
 			}
 			var ret = Spown(item, StageHolder, StageHolder.transform.position);
+			if(ret == null)
+			{
+				return null;
+			}
 			ret.SetLayer(SingletonMonoBehaviour<CameraChanger>.Instance.getBaseCamera().gameObject.layer, true);
 			ret.transform.localScale *= this.stageScale;
 			var animator = ret.GetComponentInChildren<Animator>();

@@ -44,6 +44,9 @@ namespace jp.co.Fentatro.CQGrowApp.Common
             RenderTexture.active = renderTexture;
             screenShot.ReadPixels(new Rect(0, 0, width, height), 0, 0);
             screenShot.Apply();
+            camera.targetTexture = null;
+            RenderTexture.active = null;
+            Destroy(renderTexture);
             byte[] bytes = screenShot.EncodeToPNG();
             // The texture is destroyed once encoded; only the PNG bytes go to the background
             // write.
