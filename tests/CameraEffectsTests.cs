@@ -8,7 +8,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// Issue 9: camera and gestures, effects, the debug menu, the sample scenes and the localised font.
+/// Camera and gestures, effects, the debug menu, the sample scenes and the localised font.
 public class CameraEffectsTests {
 	// The current camera's position and rotation on a `show` screen.
 	static float[] View(string screen) {
@@ -145,7 +145,7 @@ public class CameraEffectsTests {
 
 	[Fact]
 	public void OrbitAndZoomStayWithinTheirLimitsAndEaseToAStop() {
-		var camera = Rig<BaseCameraController>("Issue9Rig");
+		var camera = Rig<BaseCameraController>("TestRig");
 		Frame();
 		Drag(100, 100, 0, 1000, 10);
 		Assert.Equal(20f, Pitch(camera), 2);
@@ -168,7 +168,7 @@ public class CameraEffectsTests {
 		Frames(60);
 		Assert.Equal(-1f, camera.localPosition.z, 3);
 		// The fixed camera keeps its place and pivot whatever the gestures.
-		var fixedCamera = Rig<FixingCameraController>("Issue9FixedRig");
+		var fixedCamera = Rig<FixingCameraController>("TestFixedRig");
 		Drag(100, 100, 30, 30, 10);
 		EngineHost.SetScrollWheel(10);
 		Frames(5);
@@ -180,7 +180,7 @@ public class CameraEffectsTests {
 
 	[Fact]
 	public void GesturesBegunOnUiOtherThanTheContainersMoveNothingAndSwipesSetTheFlag() {
-		var canvas = new GameObject("Issue9Canvas");
+		var canvas = new GameObject("TestCanvas");
 		canvas.AddComponent<RectTransform>();
 		canvas.AddComponent<Canvas>();
 		foreach (var (name, y) in new[] { ("Button", 0f), ("TopContainer", 500f) }) {
@@ -191,7 +191,7 @@ public class CameraEffectsTests {
 			rect.anchoredPosition = new Vector2(0, y);
 			rect.sizeDelta = new Vector2(200, 100);
 		}
-		var camera = Rig<BaseCameraController>("Issue9Rig");
+		var camera = Rig<BaseCameraController>("TestRig");
 		Frame();
 		Assert.True(BaseCameraController.IsTouchOnUi(new Vector2(375, 667)));
 		Assert.False(BaseCameraController.IsTouchOnUi(new Vector2(375, 1167)));
@@ -211,8 +211,8 @@ public class CameraEffectsTests {
 
 	[Fact]
 	public void ATapSpawnsOneSoulFromTheEnabledCameraAndTheSwitchLeavesOneEnabled() {
-		var soul = EngineHost.CreatePrefab("Issue9Soul");
-		GameObject oni = new GameObject("Issue9Oni"), other = new GameObject("Issue9Base");
+		var soul = EngineHost.CreatePrefab("TestSoul");
+		GameObject oni = new GameObject("TestOni"), other = new GameObject("TestBase");
 		oni.AddComponent<Camera>();
 		other.AddComponent<Camera>();
 		oni.layer = 9;
@@ -230,7 +230,7 @@ public class CameraEffectsTests {
 		Frame();
 		EngineHost.SetMouse(new Vector3(375, 667), false);
 		Frame();
-		var souls = EngineHost.SceneRoots().Where(g => g.name == "Issue9Soul(Clone)").ToList();
+		var souls = EngineHost.SceneRoots().Where(g => g.name == "TestSoul(Clone)").ToList();
 		Assert.Single(souls);
 		Assert.Equal(9, souls[0].layer);
 		Assert.Equal(10f, Vector3.Distance(oni.transform.position, souls[0].transform.position), 3);
@@ -244,7 +244,7 @@ public class CameraEffectsTests {
 
 	[Fact]
 	public void ParticlesScaleFromTheirStartingValuesWithinZeroToOneAndTheBackgroundCyclesIn20Seconds() {
-		var root = new GameObject("Issue9Effect");
+		var root = new GameObject("TestEffect");
 		var particle = new GameObject("Particle").AddComponent<ParticleSystem>();
 		particle.transform.SetParent(root.transform, false);
 		particle.startSize = 2;
@@ -258,7 +258,7 @@ public class CameraEffectsTests {
 			Assert.Equal(size / 2, particle.gravityModifier, 4);
 		}
 		Assert.Equal(0.25f, scaler.Scale);
-		var sky = new GameObject("Issue9Sky");
+		var sky = new GameObject("TestSky");
 		var material = new Material(Shader.Find("Unlit/Texture"));
 		sky.AddComponent<MeshRenderer>().sharedMaterial = material;
 		sky.AddComponent<BackgroundScroll>();

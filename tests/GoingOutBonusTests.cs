@@ -8,7 +8,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// Going out to the island, the bonus banner and share panel, the bonus stage and the battery (issue 6).
+/// Going out to the island, the bonus banner and share panel, the bonus stage and the battery.
 public class GoingOutBonusTests : IDisposable {
 	// In the game scene on a fresh save: close the help, the evolution info and the two story pages.
 	const string Intro = "click CloseButton\nclick CloseButton\nclick NextButton\nclick NextButton\nwait 0.5\n";

@@ -8,7 +8,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// The InGame main screen (issue 4): continue, EXP items, production, notifications, save, back key.
+/// The InGame main screen: continue, EXP items, production, notifications, save, back key.
 public class MainScreenTests {
 	const ExpItem.ItemType S = ExpItem.ItemType.Small, L = ExpItem.ItemType.Large;
 

@@ -8,7 +8,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// Issue 7: the sub menu, the collection book, the store, the etc menu and the review prompt.
+/// The sub menu, the collection book, the store, the etc menu and the review prompt.
 public class MenuTests {
 	const string FirstLaunch = "wait 3\nclick TouchScreen\nwait 1\npress Opening\nwait 5\nclick CloseButton\nwait 1\nclick CloseButton\nwait 1\n"
 		+ "click NextButton\nclick NextButton\nclick NextButton\nwait 1\n";

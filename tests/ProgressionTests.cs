@@ -11,7 +11,7 @@ using UnityEngine.UI;
 using Xunit;
 using Route = jp.co.Fentatro.CQGrowApp.StoryRouteManager.Route;
 
-/// Issue 5: level-up evolution, evolution info and story, route choice, ending and restart.
+/// Level-up evolution, evolution info and story, route choice, ending and restart.
 public class ProgressionTests {
 	const string ForceLevelUp = "click DebugButton\nclick DebugLevelUpButton\n";
 

@@ -13,7 +13,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// Ads, analytics, screen capture, social sharing and conversion tracking (issue 8).
+/// Ads, analytics, screen capture, social sharing and conversion tracking.
 public class ServicesTests {
 	const string Unit = "[AdMob] interstitial ca-app-pub-0000000000000000/ApplicationStartInst";
 	const string Devices = "(test ad for SIMULATOR, TEST_DEVICE_ID_1, TEST_DEVICE_ID_2, TEST_DEVICE_ID_3, TEST_DEVICE_ID_4, TEST_DEVICE_ID_5, TEST_DEVICE_ID_6)";
@@ -188,7 +188,7 @@ public class ServicesTests {
 	public void OnIosTheAdUnitAndTheReviewPageAreTheIosOnes() {
 		var log = Start.InProcess();
 		var masters = new GameObject("MasterDataManager").AddComponent<MasterDataManager>();
-		var go = new GameObject("Issue13Platform");
+		var go = new GameObject("IosAds");
 		go.SetActive(false);
 		var admob = go.AddComponent<AdMobController>();
 		Start.SetField(admob, "androidAdId", "android-unit");
