@@ -81,9 +81,7 @@ public class BaseCameraController : MonoBehaviour
 		Quaternion q1, q2;
 
 		// The camera orbits by rotating its parent; this object only moves along its local z.
-		Quaternion quaternion = transform.parent.rotation;
-		Vector3 euler = quaternion.eulerAngles;
-		rotX = euler.x;
+		rotX = transform.parent.rotation.eulerAngles.x;
 		rotY = transform.parent.rotation.eulerAngles.y;
 
 		// eulerAngles gives 0..360, so 350 becomes -10 to allow clamping between minRotX and

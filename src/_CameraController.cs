@@ -58,7 +58,7 @@ public class _CameraController : MonoBehaviour
         // z is the distance from the camera, so the spawn lands 10 units along the tapped ray.
         point.z = 10f;
 
-        var soul = (GameObject)Instantiate(Soul, GetComponent<Camera>().ScreenToWorldPoint(point), Random.rotation);
+        var soul = Instantiate(Soul, GetComponent<Camera>().ScreenToWorldPoint(point), Random.rotation);
         // The copy takes this camera object's layer.
         soul.layer = gameObject.layer;
 

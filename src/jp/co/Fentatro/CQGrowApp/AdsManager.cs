@@ -95,18 +95,15 @@ namespace jp.co.Fentatro.CQGrowApp
 		{
 			if(_adList.ContainsKey(objName))
 			{
-				AndCController obj = _adList[objName];
-				obj.Show();
+				_adList[objName].Show();
 			}
 			else if(_amoadList.ContainsKey(objName))
 			{
-				AMoAdController obj = _amoadList[objName];
-				obj.Show();
+				_amoadList[objName].Show();
 			}
 			else if(_admobList.ContainsKey(objName))
 			{
-				AdMobController obj = _admobList[objName];
-				obj.Show();
+				_admobList[objName].Show();
 			}
 		}
 
@@ -137,13 +134,11 @@ namespace jp.co.Fentatro.CQGrowApp
 				PlayerPrefs.SetInt(objName, count);
 				if(_adList.ContainsKey(objName))
 				{
-					AndCController obj = _adList[objName];
-					obj.Show();
+					_adList[objName].Show();
 				}
 				else if(_admobList.ContainsKey(objName))
 				{
-					AdMobController obj = _admobList[objName];
-					obj.Show();
+					_admobList[objName].Show();
 				}
 			}
 			PlayerPrefs.SetInt(objName, count);
@@ -153,18 +148,15 @@ namespace jp.co.Fentatro.CQGrowApp
 		{
 			if(_adList.ContainsKey(objName))
 			{
-				AndCController obj = _adList[objName];
-				obj.Hide();
+				_adList[objName].Hide();
 			}
 			else if(_amoadList.ContainsKey(objName))
 			{
-				AMoAdController obj = _amoadList[objName];
-				obj.Hide();
+				_amoadList[objName].Hide();
 			}
 			else if(_admobList.ContainsKey(objName))
 			{
-				AdMobController obj = _admobList[objName];
-				obj.Hide();
+				_admobList[objName].Hide();
 			}
 		}
 
@@ -178,8 +170,7 @@ namespace jp.co.Fentatro.CQGrowApp
 				case MovieType.UnityAds:
 					if(_unityAdsList.ContainsKey(objName))
 					{
-						UnityAdsPlayer obj = _unityAdsList[objName];
-						obj.video_start();
+						_unityAdsList[objName].video_start();
 					}
 					break;
 			}

@@ -34,9 +34,9 @@ namespace jp.co.Fentatro.CQGrowApp{
 			var _language = MasterDataManager.Instance.Language;
 
 			// 初期化時に、文章を言語マスターから取得した文章と差し替え
-			this.infomation.text = _language.getText("movie_ad_infomation");;
+			this.infomation.text = _language.getText("movie_ad_infomation");
 			this.caution.text = _language.getText("movie_ad_caution");
-			this.closeButtonText.text = _language.getText("close_button_name");;
+			this.closeButtonText.text = _language.getText("close_button_name");
 		}
 
 		/// <summary>

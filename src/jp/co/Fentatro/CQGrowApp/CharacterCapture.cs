@@ -101,8 +101,7 @@ namespace jp.co.Fentatro.CQGrowApp
 				notCompleteCollectionItem.SetActive(true);
 				completeCollectionItem.SetActive(false);
 			}
-			string capturePath2 = collectionItem.GetCapturePath(isComplete);
-			_capture.Take(capturePath2, onFinish);
+			_capture.Take(collectionItem.GetCapturePath(isComplete), onFinish);
 		}
 	}
 }

@@ -116,7 +116,7 @@ namespace jp.co.Fentatro.CQGrowApp
 			}
 			// Rounded up, so any completed item shows at least 1%: 1 of 150 gives 0.67, shown as
 			// 1. A master count of 0 makes the float division non-finite.
-			int result = Mathf.CeilToInt((float)completedCount * 100f / (float)collectItemCount);
+			int result = Mathf.CeilToInt(completedCount * 100f / collectItemCount);
 			return result;
 		}
 

@@ -41,7 +41,7 @@ namespace jp.co.Fentatro.CQGrowApp{
 					}	
 					
 					var item = collectionItems [level] [route];
-					var model = (GameObject)GameObject.Instantiate (pagePrefab);
+					var model = GameObject.Instantiate (pagePrefab);
 					var page = model.gameObject.GetComponent<CollectionBookPage> ();
 					page.LoadItem (item.level, route);
 					list.Add (model);

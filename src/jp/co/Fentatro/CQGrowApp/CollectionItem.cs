@@ -27,8 +27,7 @@ namespace jp.co.Fentatro.CQGrowApp
 			id = item.Id;
 			level = item.Level;
 			// The master's route number is cast straight to the enum with no range check.
-			StoryRouteManager.Route route = (StoryRouteManager.Route)item.Route;
-			this.route = route;
+			this.route = (StoryRouteManager.Route)item.Route;
 			resourcePath = item.ResourcePath;
 			name = item.Name;
 			beforeStory = item.BeforeStory;

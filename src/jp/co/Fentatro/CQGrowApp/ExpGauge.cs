@@ -130,7 +130,7 @@ namespace jp.co.Fentatro.CQGrowApp
             }
             else
             {
-                float expProgress = (float)displayExp / (float)displayMaxExp;
+                float expProgress = (float)displayExp / displayMaxExp;
                 Gauge.fillAmount = expProgress;
                 onProgress.Invoke (expProgress);
             }
@@ -147,7 +147,7 @@ namespace jp.co.Fentatro.CQGrowApp
             // Frames per second at the current delta: at 60 fps with 300 still to show, the step is
             // floor(300/60) = 5 per frame, and never less than 1.
             float targetFrameCount = 1.0f / Time.deltaTime;
-            incrementExpPerFrame = Mathf.FloorToInt((float)(targetExp - displayExp) / targetFrameCount);
+            incrementExpPerFrame = Mathf.FloorToInt((targetExp - displayExp) / targetFrameCount);
             if (incrementExpPerFrame < 1)
             {
                 incrementExpPerFrame = 1;

@@ -24,7 +24,7 @@ namespace jp.co.Fentatro.CQGrowApp
 			Sprite[] sprites = SingletonMonoBehaviour<ResourceManager>.Instance.GetAllSprite ("help");
 			foreach (var sprite in sprites)
 			{
-				var item = Instantiate(helpItemPrefab) as GameObject;
+				var item = Instantiate(helpItemPrefab);
 				Image[] images = item.GetComponentsInChildren<Image> ();
 				// The first Image found in the prefab receives the sprite, so the page image must
 				// come first in its hierarchy.

@@ -377,7 +377,7 @@ namespace jp.co.Fentatro.CQGrowApp {
 			// A point 5 units in front of the camera is used so ScreenToWorldPoint turns the tap
 			// into a spawn position in front of the main camera.
 			mousePosition += Vector3.forward * 5;
-			GameObject soulObject = (GameObject)Instantiate(soulPrefab, Camera.main.ScreenToWorldPoint(mousePosition), UnityEngine.Random.rotation);
+			GameObject soulObject = Instantiate(soulPrefab, Camera.main.ScreenToWorldPoint(mousePosition), UnityEngine.Random.rotation);
 
 			soulObject.layer = this.gameObject.layer;
 			soulObject.GetComponent<SoulController>().SetTarget(this.brazier.transform);

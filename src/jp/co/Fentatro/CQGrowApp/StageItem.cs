@@ -13,8 +13,7 @@ namespace jp.co.Fentatro.CQGrowApp {
 			level = item.Level;
 			// Casts the raw stage number straight to Route; values outside 0 to 3 are kept without
 			// a check.
-			var type = (StoryRouteManager.Route) item.Route;
-			route = type;
+			route = (StoryRouteManager.Route) item.Route;
 			resourcePath = item.ModelPath;
 		}
 

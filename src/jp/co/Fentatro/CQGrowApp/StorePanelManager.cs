@@ -39,7 +39,7 @@ namespace jp.co.Fentatro.CQGrowApp{
 			var _language = Common.MasterDataManager.Instance.Language;
 
 			// 「使用ボタン」の名称を各言語に沿った状態に切り替え
-			UseButton.GetComponentInChildren<Text> ().text = _language.getText("use_item_button_name");;
+			UseButton.GetComponentInChildren<Text> ().text = _language.getText("use_item_button_name");
 
 			// ビハインド画面用の説明文を各言語に沿った状態に切り替え
 			Description.text = _language.getText("item_description");
