@@ -91,12 +91,12 @@ namespace jp.co.Fentatro.CQGrowApp
 		{
 			_banner = Object.Instantiate(bonusBanner);
 			_banner.transform.SetParent(InGameSceneManager.Instance.uiRoot.transform, false);
-			SharerManager component = _banner.GetComponent<SharerManager>();
-			component.LimitTime = bonusBannerEnableTimeLimit;
-			component.OnShare.AddListener(StartBonus);
+			SharerManager sharerManager = _banner.GetComponent<SharerManager>();
+			sharerManager.LimitTime = bonusBannerEnableTimeLimit;
+			sharerManager.OnShare.AddListener(StartBonus);
 			// Restart the gap count when this banner finishes, so the next one waits a full
 			// interval.
-			component.OnFinishDisplay.AddListener(delegate
+			sharerManager.OnFinishDisplay.AddListener(delegate
 			{
 				bonusBannerDisableTime = 0f;
 			});
@@ -106,8 +106,7 @@ namespace jp.co.Fentatro.CQGrowApp
 		{
 			if (_banner != null)
 			{
-				SharerManager component = _banner.GetComponent<SharerManager>();
-				component.Close();
+				_banner.GetComponent<SharerManager>().Close();
 			}
 			// Cleared even without a banner, so IsBonusBannerDisplay reads false afterwards.
 			_banner = null;

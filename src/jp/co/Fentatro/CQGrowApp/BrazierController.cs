@@ -8,7 +8,7 @@ namespace jp.co.Fentatro.CQGrowApp
 		[SerializeField]
 		private GameObject soulContainer;
 
-		private GameObject _obj;
+		private GameObject _container;
 
 		private void Start()
 		{
@@ -20,25 +20,25 @@ namespace jp.co.Fentatro.CQGrowApp
 			{
 				// Fill ratio of current to max experience; both must be positive, otherwise the
 				// scale stays 0. For 30 of 120 the scale is 0.25.
-				scale = (float)currentExp / (float)maxExp;
+				scale = (float)currentExp / maxExp;
 			}
 			SetScale(scale);
 		}
 
 		public void Init()
 		{
-			_obj = (GameObject)Object.Instantiate(soulContainer, new Vector3(0f, 1f, 0f), Quaternion.identity);
-			_obj.transform.SetParent(base.transform, true);
+			_container = Object.Instantiate(soulContainer, new Vector3(0f, 1f, 0f), Quaternion.identity);
+			_container.transform.SetParent(transform, true);
 		}
 
 		public void SetScale(float scale)
 		{
 			// Finds the first scaler anywhere under this object, which includes the container
 			// spawned in Init.
-			ParticleScaler componentInChildren = base.gameObject.GetComponentInChildren<ParticleScaler>();
-			if (componentInChildren != null)
+			ParticleScaler scaler = gameObject.GetComponentInChildren<ParticleScaler>();
+			if (scaler != null)
 			{
-				componentInChildren.Scale = scale;
+				scaler.Scale = scale;
 			}
 		}
 
@@ -47,12 +47,12 @@ namespace jp.co.Fentatro.CQGrowApp
 		/// </summary>
 		public void DisEnabled()
 		{
-			_obj.SetActive(false);
+			_container.SetActive(false);
 		}
 
 		public void Enabled()
 		{
-			_obj.SetActive(true);
+			_container.SetActive(true);
 		}
 	}
 }

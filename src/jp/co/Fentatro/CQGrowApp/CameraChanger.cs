@@ -48,7 +48,7 @@ namespace jp.co.Fentatro.CQGrowApp
 
 		private ScreenCaptureManager _capture;
 
-		private Vector3[] beforePositionArr = new Vector3[2];
+		private Vector3[] beforePositionArr = new Vector3[FINGER_ID_LIMIT];
 
 		private void Awake()
 		{
@@ -167,9 +167,8 @@ namespace jp.co.Fentatro.CQGrowApp
 
 		public void SetTextureCameraPosition(int no)
 		{
-			int num = no;
 			// Each book slot is 10 units to the left of the previous one; slot 2 gives x = -20.
-			cameraBookPage.transform.localPosition = new Vector3(0f, 4f, 8f) + Vector3.left * num * 10;
+			cameraBookPage.transform.localPosition = new Vector3(0f, 4f, 8f) + Vector3.left * no * 10;
 			CollectionBookCharacter.CharaRotationStart(no);
 		}
 
@@ -197,20 +196,20 @@ namespace jp.co.Fentatro.CQGrowApp
 
 		public List<HittedTarget> GetHittedTargets()
 		{
-			List<HittedTarget> list = new List<HittedTarget>();
+			List<HittedTarget> hittedTargets = new List<HittedTarget>();
 			Camera currentCamera = getCurrentCamera();
 			if (currentCamera == null)
 			{
 				Debug.LogError("cannot access current camera.");
-				return list;
+				return hittedTargets;
 			}
 			if (0 < Input.touches.Length)
 			{
 				Debug.Log(Input.touches.Length);
 			}
-			List<Ray> list2 = new List<Ray>();
+			List<Ray> rays = new List<Ray>();
 			// Only finger ids 0 and 1 are tracked, matching the two-slot position history.
-			for (int i = 0; i < 2; i++)
+			for (int i = 0; i < FINGER_ID_LIMIT; i++)
 			{
 				Touch _touch = default(Touch);
 				if (!getTouch(i, ref _touch))
@@ -219,27 +218,27 @@ namespace jp.co.Fentatro.CQGrowApp
 				}
 				Vector2 position = _touch.position;
 				Ray ray = currentCamera.ScreenPointToRay(position);
-				list2.Add(ray);
+				rays.Add(ray);
 				// During a swipe, 15 extra rays fill the path from a point up to 30 pixels back
 				// toward the previous position, so fast strokes still hit targets they pass over.
 				if (BaseCameraController.IsSwipeOnUi())
 				{
-					float num = 15f;
-					float num2 = 1f / num;
-					Vector3 vector = Vector3.MoveTowards(position, beforePositionArr[i], 30f);
-					for (int j = 0; (float)j < num; j++)
+					float stepCount = 15f;
+					float stepRate = 1f / stepCount;
+					Vector3 swipeStart = Vector3.MoveTowards(position, beforePositionArr[i], SWIPE_DISTANCE_LIMIT);
+					for (int j = 0; j < stepCount; j++)
 					{
-						Vector3 pos = Vector3.Lerp(vector, position, num2 * (float)j);
+						Vector3 pos = Vector3.Lerp(swipeStart, position, stepRate * j);
 						ray = currentCamera.ScreenPointToRay(pos);
-						list2.Add(ray);
+						rays.Add(ray);
 					}
 				}
 				// Stored even without a swipe, so the next frame interpolates from this frame's
 				// position.
 				beforePositionArr[i] = position;
 			}
-			List<TargetController> list3 = new List<TargetController>();
-			foreach (Ray item in list2)
+			List<TargetController> hitControllers = new List<TargetController>();
+			foreach (Ray item in rays)
 			{
 				if (!Physics.Raycast(item, out RaycastHit hitInfo))
 				{
@@ -250,17 +249,17 @@ namespace jp.co.Fentatro.CQGrowApp
 				AudioManager.PlaySFX(104);
 				if (collider.tag == "Target")
 				{
-					TargetController componentInParent = collider.GetComponentInParent<TargetController>();
+					TargetController controller = collider.GetComponentInParent<TargetController>();
 					// Each target is reported once per call, with the point of its first ray hit.
-					if (!list3.Contains(componentInParent))
+					if (!hitControllers.Contains(controller))
 					{
-						list3.Add(componentInParent);
-						list.Add(new HittedTarget(componentInParent, hitInfo.point));
+						hitControllers.Add(controller);
+						hittedTargets.Add(new HittedTarget(controller, hitInfo.point));
 					}
 				}
 			}
-			list3.Clear();
-			return list;
+			hitControllers.Clear();
+			return hittedTargets;
 		}
 	}
 }

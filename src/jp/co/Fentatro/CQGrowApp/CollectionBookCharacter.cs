@@ -19,22 +19,21 @@ namespace jp.co.Fentatro.CQGrowApp
 
 		private void Start()
 		{
-			int num = 0;
+			int no = 0;
 			_bookCharaList.Clear();
 			_noMap.Clear();
 			foreach (KeyValuePair<int, Dictionary<StoryRouteManager.Route, CollectionItem>> collectionItem in CollectItemManager.Instance.CollectionItems)
 			{
-				foreach (CollectionItem value in collectionItem.Value.Values)
+				foreach (CollectionItem item in collectionItem.Value.Values)
 				{
 					// Numbers are handed out in dictionary enumeration order, starting at 0.
-					GameObject value2 = targetSpowner.CollectionBookSpown(value, num);
-					_bookCharaList.Add(num, value2);
-					if (!_noMap.ContainsKey(value.level))
+					_bookCharaList.Add(no, targetSpowner.CollectionBookSpown(item, no));
+					if (!_noMap.ContainsKey(item.level))
 					{
-						_noMap[value.level] = new Dictionary<StoryRouteManager.Route, int>();
+						_noMap[item.level] = new Dictionary<StoryRouteManager.Route, int>();
 					}
-					_noMap[value.level].Add(value.route, num);
-					num++;
+					_noMap[item.level].Add(item.route, no);
+					no++;
 				}
 			}
 		}
@@ -58,15 +57,14 @@ namespace jp.co.Fentatro.CQGrowApp
 
 		public static void SetTexture(int no, bool isNormal)
 		{
-			GameObject gameObject = _bookCharaList[no];
-			TargetController component = gameObject.GetComponent<TargetController>();
+			TargetController target = _bookCharaList[no].GetComponent<TargetController>();
 			if (isNormal)
 			{
-				component.SetNormal();
+				target.SetNormal();
 			}
 			else
 			{
-				component.SetZombie();
+				target.SetZombie();
 			}
 		}
 
@@ -74,12 +72,12 @@ namespace jp.co.Fentatro.CQGrowApp
 		{
 			if (_bookCharaList.ContainsKey(no))
 			{
-				GameObject gameObject = _bookCharaList[no];
+				GameObject chara = _bookCharaList[no];
 				// Each start resets the facing to 330 degrees, then adds a looping full turn every
 				// 10 seconds.
-				gameObject.transform.rotation = Quaternion.Euler(0f, 330f, 0f);
+				chara.transform.rotation = Quaternion.Euler(0f, 330f, 0f);
 				Hashtable args = iTween.Hash("y", 360, "time", 10f, "looptype", iTween.LoopType.loop, "easeType", "linear");
-				iTween.RotateAdd(gameObject, args);
+				iTween.RotateAdd(chara, args);
 			}
 		}
 	}

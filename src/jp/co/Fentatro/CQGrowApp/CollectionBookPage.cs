@@ -40,8 +40,8 @@ namespace jp.co.Fentatro.CQGrowApp {
 			var _language = SingletonMonoBehaviour<MasterDataManager>.Instance.Language;
 
 			// 言語読み込み
-			var _skill = _language.getText ("collection_book_unit");
-			completeRate.text = _skill + " " + _rate.ToString() + "%";
+			var _unit = _language.getText ("collection_book_unit");
+			completeRate.text = _unit + " " + _rate.ToString() + "%";
 		}
 
 		public void LoadItem (int level, StoryRouteManager.Route route) {
@@ -87,8 +87,8 @@ namespace jp.co.Fentatro.CQGrowApp {
 					// 完全コンプリートしていないキャラ
 					// 図鑑にある一般キャラの絵を押すと
 					// 「Lv1 名前未取得」＆その面をクリアしたときのストーリー等が表示される
-					var _skill = language.getText ("not_get_character_suffix");
-					this.collectionName.text = collectionItem.name + _skill;
+					var _suffix = language.getText ("not_get_character_suffix");
+					this.collectionName.text = collectionItem.name + _suffix;
 					this.story.text = collectionItem.GetBeforeStory ();
 					this.next.enabled = true;
 					lockIcon.enabled = false;

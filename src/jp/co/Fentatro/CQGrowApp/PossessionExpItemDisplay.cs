@@ -82,17 +82,17 @@ namespace jp.co.Fentatro.CQGrowApp
 		/// </summary>
 		private void Display()
         {
-            int num = ExpItemManager.Instance.CountPossessionItem(type);
+            int count = ExpItemManager.Instance.CountPossessionItem(type);
             // The format "D" + n pads with zeros; longer numbers are not cut off.
             var format = useZeroPadding ? "D" + stockNumLength : null;
 
             if (format != null)
             {
-                stockNum.text = num.ToString(format);
+                stockNum.text = count.ToString(format);
             }
             else
             {
-                stockNum.text = num.ToString();
+                stockNum.text = count.ToString();
             }
         }
 	}

@@ -53,8 +53,8 @@ namespace jp.co.Fentatro.CQGrowApp
 
 			// Sets the texture camera for the character picked by level and route, for the share
 			// image.
-			int level = CollectionBookCharacter.GetNo(SingletonMonoBehaviour<GameLevelManager>.Instance.Level, SingletonMonoBehaviour<StoryRouteManager>.Instance.storyRoute);
-			SingletonMonoBehaviour<CameraChanger>.Instance.SetTextureCameraPosition(level);
+			int no = CollectionBookCharacter.GetNo(SingletonMonoBehaviour<GameLevelManager>.Instance.Level, SingletonMonoBehaviour<StoryRouteManager>.Instance.storyRoute);
+			SingletonMonoBehaviour<CameraChanger>.Instance.SetTextureCameraPosition(no);
 		}
 
 		public void OnClickClose()

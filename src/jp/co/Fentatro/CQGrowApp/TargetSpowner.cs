@@ -133,7 +133,7 @@ namespace jp.co.Fentatro.CQGrowApp
 				Debug.LogWarning("cannot spown. collection item is null.");
 				return null;
 			}
-			var enemy = (GameObject)Instantiate(item.LoadModel(), spownPosition, quaternion);
+			var enemy = Instantiate(item.LoadModel(), spownPosition, quaternion);
 			// SetParent runs after Instantiate, so worldPositionStay decides whether spownPosition
 			// stays a world position or becomes local to the holder.
 			enemy.transform.SetParent(holder.transform, worldPositionStay);
@@ -175,10 +175,10 @@ namespace jp.co.Fentatro.CQGrowApp
 			{
 				return null;
 			}
-			var enemy = (GameObject)Instantiate (model, spownPosition, new Quaternion());
-			enemy.transform.SetParent (holder.transform,worldPositionStay);
+			var stage = Instantiate (model, spownPosition, new Quaternion());
+			stage.transform.SetParent (holder.transform,worldPositionStay);
 
-			return enemy;
+			return stage;
 		}
 
 
@@ -225,9 +225,9 @@ namespace jp.co.Fentatro.CQGrowApp
 			for (var i = 0; i < positions.Count; i++)
 			{
 				RaycastHit hit;
-				var vector = positions[i].position - source;
+				var direction = positions[i].position - source;
 				//１番目の配置場所に何かないか
-				if (!Physics.Raycast(source, vector, out hit,1000))
+				if (!Physics.Raycast(source, direction, out hit,1000))
 				{
 					otherPosition = positions[i].position;
 					break;

@@ -36,14 +36,14 @@ namespace jp.co.Fentatro.CQGrowApp
 			//画面（端末）と画像の画面比率の違い
 			//そもそも画像の画面比率と同色だと正しく画像はセットされない為、18:9の時に画面比率で異常値が起こることがない 
 			var imageRatio = System.Math.Round(baseWidth / baseHeight, 2);
-			var displayRatio = System.Math.Round((float)Screen.width / (float)Screen.height, 2);
+			var displayRatio = System.Math.Round((float)Screen.width / Screen.height, 2);
 			var titleImage = GameObject.Find ("UIRoot/Title").GetComponent<UnityEngine.UI.Image> ();	
 
 			if (imageRatio == displayRatio)
 			{
 				//９：１６の画像を使用
-				var image2 = Resources.Load ("Textures/Title16_9") as Texture2D;
-				titleImage.sprite = UnityEngine.Sprite.Create (image2, new Rect (0, 0, image2.width, image2.height), Vector2.zero);
+				var image = Resources.Load ("Textures/Title16_9") as Texture2D;
+				titleImage.sprite = UnityEngine.Sprite.Create (image, new Rect (0, 0, image.width, image.height), Vector2.zero);
 			} else
 			{
 				//９：１８の画像を使用
@@ -92,7 +92,7 @@ namespace jp.co.Fentatro.CQGrowApp
 		/// </summary>
 		private void OpenOpening()
 		{
-			var text = SingletonMonoBehaviour<MasterDataManager>.Instance.Language.getText("opening");
+			var openingText = SingletonMonoBehaviour<MasterDataManager>.Instance.Language.getText("opening");
 
 			var scrollMessageObject = SingletonMonoBehaviour<OverlayManager>.Instance.AddItem(scrollMessage);
 			var scrollMessageManager = scrollMessageObject.GetComponent<PopUpScrollMessageViewManager>();
@@ -102,7 +102,7 @@ namespace jp.co.Fentatro.CQGrowApp
 				FadeManager.Instance.LoadLevel(nextScene, fadeTime, canvasDisable: true);
 			});
 			
-			scrollMessageManager.SetContents(text);
+			scrollMessageManager.SetContents(openingText);
 			scrollMessageManager.Open();
 			tapToStart.SetActive(false);
 		}

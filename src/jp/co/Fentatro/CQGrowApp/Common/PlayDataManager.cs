@@ -39,10 +39,10 @@ namespace jp.co.Fentatro.CQGrowApp.Common {
             BinaryFormatter binaryFormatter = new BinaryFormatter();
 
             binaryFormatter.Serialize(memoryStream, serializableObject);
-            string advertisingId = Convert.ToBase64String(memoryStream.ToArray());
+            string serializedData = Convert.ToBase64String(memoryStream.ToArray());
 
             try {
-                PlayerPrefs.SetString(prefKey, advertisingId);
+                PlayerPrefs.SetString(prefKey, serializedData);
                 PlayerPrefs.Save();
             } catch(PlayerPrefsException) {
                 Debug.LogError("player data save failed.");
@@ -57,9 +57,9 @@ namespace jp.co.Fentatro.CQGrowApp.Common {
             }
 
             BinaryFormatter binaryFormatter = new BinaryFormatter();
-            string advertisingId = PlayerPrefs.GetString(prefKey);
+            string serializedData = PlayerPrefs.GetString(prefKey);
 
-            MemoryStream memoryStream = new MemoryStream(Convert.FromBase64String(advertisingId));
+            MemoryStream memoryStream = new MemoryStream(Convert.FromBase64String(serializedData));
             T deserializedObject = (T)binaryFormatter.Deserialize(memoryStream);
 
             return deserializedObject;
